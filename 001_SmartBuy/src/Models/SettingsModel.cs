@@ -1,0 +1,35 @@
+using Newtonsoft.Json;
+using SmartBuy.Sage50c.Interfaces;
+using System.Collections.Generic;
+
+namespace SmartBuy.Models
+{
+    public class SettingsModel
+    {
+        public string TransSerial { get; set; }
+
+        /// <summary>
+        /// Reads the old single-document setting during deserialization; it is write-only, so it is
+        /// never written back.
+        /// </summary>
+        [JsonProperty(PropertyName = "TransDocument")]
+        private string LegacyTransDocument
+        {
+            set
+            {
+                if (!string.IsNullOrWhiteSpace(value))
+                {
+                    // The old value is used only when no document list is present yet.
+                    if (TransDocuments == null || TransDocuments.Count == 0)
+                    {
+                        TransDocuments = new List<string> { value };
+                    }
+                }
+            }
+        }
+
+        public bool ShowSharingCostWindow { get; set; } = true;
+
+        public List<string> TransDocuments { get; set; } = new List<string>() { "RCSD" };
+    }
+}
