@@ -19,11 +19,9 @@ namespace SmartBuy.Models
             {
                 if (!string.IsNullOrWhiteSpace(value))
                 {
-                    // The old value is used only when no document list is present yet.
-                    if (TransDocuments == null || TransDocuments.Count == 0)
-                    {
-                        TransDocuments = new List<string> { value };
-                    }
+                    // Only old files hold this key, and they hold no document list, so the old
+                    // value replaces the default list.
+                    TransDocuments = new List<string> { value };
                 }
             }
         }
