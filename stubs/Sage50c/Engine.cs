@@ -7,7 +7,7 @@ using VBA;
 
 namespace S50cSys22
 {
-    public enum DocumentTypeEnum { dcTypeSale = 1, dcTypePurchase = 4 }
+    public enum DocumentTypeEnum { dcTypePurchase = 0, dcTypeSale = 1, dcTypeStock = 2 }
 
     public class SystemSettings
     {

@@ -40,6 +40,15 @@ namespace SmartFramework.Sage50c.Controllers
 
 namespace SmartFramework.Sage50c.Controllers.Sage
 {
+    /// <summary>The keys of a posted document.</summary>
+    public class SuccessPost
+    {
+        public int TransactionType { get; set; }
+        public string TransDocument { get; set; }
+        public string TransSerial { get; set; }
+        public double TransDocNumber { get; set; }
+    }
+
     public class DocumentController
     {
         public DocumentController(ISmartApp smartApp) { }

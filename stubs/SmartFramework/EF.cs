@@ -240,6 +240,7 @@ namespace SmartFramework.Sage50c.EF
         public double UnitPrice { get; set; }
         public double TaxIncludedPrice { get; set; }
         public double DiscountPercent { get; set; }
+        public double TotalAmount { get; set; }
         public double TotalNetAmount { get; set; }
         public double TotalTaxIncludedAmount { get; set; }
     }
@@ -266,7 +267,7 @@ namespace SmartFramework.Sage50c.EF
 
     public class Supplier
     {
-        [Key] public double SupplierID { get; set; }
+        [Key] public long SupplierID { get; set; }
         public string OrganizationName { get; set; }
     }
 

@@ -9,16 +9,6 @@ using System.Linq;
 
 namespace SmartFramework.Core.Utilities
 {
-    public class SQLUtility
-    {
-        readonly ISmartApp smartApp;
-
-        public SQLUtility(ISmartApp smartApp) { this.smartApp = smartApp; }
-
-        /// <summary>The database server's current date and time.</summary>
-        public DateTime GetCurrentDate() => Convert.ToDateTime(smartApp.DTO.GetDataTable("SELECT getdate()", 15).Rows[0][0]);
-    }
-
     public static class CurrencyUtility
     {
         /// <summary>True when the text is an amount in the current culture.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for SmartFramework's models (SmartFramework.Core.Models, SmartFramework.Sage50c.BaseObjects).
 using SmartFramework.Sage50c.Interfaces;
+using System;
 using System.Net;
 
 namespace SmartFramework.Core
@@ -13,15 +14,6 @@ namespace SmartFramework.Core
 
 namespace SmartFramework.Core.Models
 {
-    /// <summary>The keys of a posted document.</summary>
-    public class SuccessPost
-    {
-        public int TransactionType { get; set; }
-        public string TransDocument { get; set; }
-        public string TransSerial { get; set; }
-        public double TransDocNumber { get; set; }
-    }
-
     /// <summary>A document type of the host (for example RCSD).</summary>
     public class Document
     {
@@ -44,6 +36,14 @@ namespace SmartFramework.Core.Models
         public string Name { get; set; }
         public MappingFieldType Type { get; set; }
         public object Value { get; set; }
+    }
+
+    public class TextValueItem<TText, TValue>
+    {
+        public TextValueItem(TText text, TValue value) { Text = text; Value = value; }
+        public TText Text { get; set; }
+        public TValue Value { get; set; }
+        public override string ToString() => Convert.ToString(Text);
     }
 
     public class ComboboxItem

@@ -24,3 +24,12 @@ CREATE TABLE Customer (PartyID double PRIMARY KEY, OrganizationName varchar(100)
 CREATE TABLE TaxableGroup (TaxableGroupID int PRIMARY KEY, Description varchar(100));
 INSERT INTO Currency VALUES ('EUR', '€', 1), ('USD', '$', 1.1);
 INSERT INTO TaxableGroup VALUES (4, 'Isento');
+CREATE TABLE DocumentType (DocumentTypeID bigint PRIMARY KEY, Description varchar(100));
+CREATE TABLE DocumentSerial (TransSerial varchar(10) PRIMARY KEY, Description varchar(100));
+CREATE TABLE Salesman (SalesmanID bigint PRIMARY KEY, Name varchar(100));
+CREATE TABLE Payment (PaymentID int PRIMARY KEY, Description varchar(100));
+INSERT INTO DocumentType VALUES (0, 'Compras'), (1, 'Vendas'), (2, 'Encomendas a fornecedor');
+INSERT INTO Document VALUES ('FC', 'Fatura de compra', 0, NULL), ('ECF', 'Encomenda a fornecedor', 2, NULL);
+INSERT INTO DocumentSerial VALUES ('1', 'Série 1'), ('2', 'Série 2');
+INSERT INTO Salesman VALUES (1, 'Vendedor 1');
+INSERT INTO Payment VALUES (1, 'Numerário'), (2, 'Transferência');

@@ -41,7 +41,7 @@ namespace SmartBuy.Tests
                 "UX_SD_Buy_SharingCost_BuyTransaction_Info_Line", "UX_SD_Buy_SharingCost_BuyTransaction_Info_Total", "UX_SD_Buy_SharingCost_BuyTransaction_Info_Type",
                 "BuyTransaction", "BuyTransactionDetails", "StockHistory", "BuyShareOtherCostsDetails", "Item", "ItemNames", "Supplier", "Document" })
                 Database.Execute("DELETE FROM " + table);
-            Database.Execute("INSERT INTO Document VALUES ('FC', 'Fatura de compra', 4, NULL), ('RCSD', 'Custos', 4, NULL)");
+            Database.Execute("INSERT INTO Document VALUES ('FC', 'Fatura de compra', 0, NULL), ('RCSD', 'Custos', 0, NULL)");
             Database.Execute("INSERT INTO Item (ItemID, Description, SalePrice) VALUES ('A1', 'Artigo 1', 10), ('A2', 'Artigo 2', 20), ('FRETE', 'Frete', 0), ('SEGURO', 'Seguro', 0)");
             Database.Execute("INSERT INTO ItemNames VALUES ('A1', 'PT', 'Artigo 1'), ('A2', 'PT', 'Artigo 2')");
             Database.Execute("INSERT INTO Supplier VALUES (1, 'Fornecedor 1', 'EUR'), (2, 'Fornecedor 2', 'USD')");

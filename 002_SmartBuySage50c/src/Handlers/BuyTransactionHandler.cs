@@ -227,6 +227,46 @@ namespace SmartBuy.Sage50c.Handlers
 
         #region Events handling
 
+        public void SetHeaderEventsHandler(ExtenderEvents e)
+        {
+            headerEvents = e;
+
+            headerEvents.OnInitialize += HeaderEvents_OnInitialize;
+            headerEvents.OnNew += HeaderEvents_OnNew;
+            headerEvents.OnLoad += HeaderEvents_OnLoad;
+            headerEvents.OnValidating += HeaderEvents_OnValidating;
+            headerEvents.OnSave += HeaderEvents_OnSave;
+            headerEvents.OnMenuItem += HeaderEvents_OnMenuItem;
+        }
+
+        public void SetDetailEventsHandler(ExtenderEvents e)
+        {
+            detailEvents = e;
+
+            detailEvents.OnInitialize += DetailEvents_OnInitialize;
+            detailEvents.OnValidating += DetailEvents_OnValidating;
+        }
+
+        private void HeaderEvents_OnInitialize(object sender, ExtenderEventArgs e)
+        {
+            // The host hands over the purchase screen's transaction manager; its party and line
+            // removal events keep the share list in step with the document.
+            var properties = (ExtendedPropertyList)e.data;
+            _transactionManager = (BSOItemTransaction)properties.get_Value("TransactionManager");
+            _transactionManager.PartyChanged += _transactionManager_PartyChanged;
+            _transactionManager.ItemTransactionDetailRemoved += _transactionManager_ItemTransactionDetailRemoved;
+
+            var menuItems = new ExtenderMenuItems();
+            menuItems.Add(_menuSharingCosts, Global.LabelSharingCost);
+            menuItems.Add(_menuSharingCostsFix, Global.LabelSharingCostConfiguration);
+            menuItems.Add(App._FunctionGenerateSharingCostsForMissingItems, Global.TableCostAnalysis);
+            menuItems.Add(App._FunctionImportDocuments, Global.LabelDocAssistant);
+
+            e.result.ResultData = menuItems;
+            e.result.SetPropertyIgnoreCase("Success", true);
+            e.result.ResultMessage = string.Empty;
+        }
+
         private void HeaderEvents_OnNew(object Sender, ExtenderEventArgs e)
         {
             try

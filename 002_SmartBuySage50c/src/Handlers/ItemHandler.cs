@@ -129,6 +129,20 @@ namespace SmartBuy.Sage50c.Handlers
 
         #region     Event Handlers
 
+        public void SetEventHandler(ExtenderEvents e)
+        {
+            _myEvents = e;
+
+            _myEvents.OnInitialize += myEvents_OnInitialize;
+            _myEvents.OnLoad += myEvents_OnLoad;
+            _myEvents.OnSave += myEvents_OnSave;
+            _myEvents.OnNew += myEvents_OnNew;
+            _myEvents.OnValidating += myEvents_OnValidating;
+            _myEvents.OnDelete += myEvents_OnDelete;
+            _myEvents.OnMenuItem += myEvents_OnMenuItem;
+            _myEvents.OnDispose += myEvents_OnDispose;
+        }
+
         /// <summary>
         /// Only drops the event reference; the tab and console are left as they are.
         /// </summary>

@@ -413,7 +413,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     // Each stock line must have a matching detail with the same ItemID and
                     // LineItemID. Otherwise trState is null.
                     BuyTransactionDetail trState = listBuyTransactionDetail.Where(detail => detail.ItemID == line.ItemID && detail.LineItemID == line.LineItemID).ToList().FirstOrDefault();
-                    decimal costPostVAT = (line.TotalOtherCostsAmount + (documentHaveTax ? trState.TotalTaxIncludedAmount : trState.TotalNetAmount)) / line.Quantity;
+                    decimal costPostVAT = Convert.ToDecimal((line.TotalOtherCostsAmount + (documentHaveTax ? trState.TotalTaxIncludedAmount : trState.TotalNetAmount)) / line.Quantity);
                     dr = DataTable.NewRow();
                     dr[ColumnItemID] = line.ItemID;
                     dr[ColumnItemDescription] = listItemNames.FirstOrDefault(fod => fod.ItemID == line.ItemID)?.Description;
