@@ -48,6 +48,17 @@ namespace SmartBuy.Tests
             Database.Execute("INSERT INTO UX_SD_Buy_SharingCost_Type (id, desig, ItemID, active) VALUES (1, 'Frete', 'FRETE', 1), (2, 'Seguro', 'SEGURO', 1)");
         }
 
+        /// <summary>The named control inside a window or control.</summary>
+        public static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
+
+        /// <summary>Collects the host's front-office messages instead of showing them.</summary>
+        public static List<string> HostMessages()
+        {
+            var messages = new List<string>();
+            S50cCore22.CoreGlobalSettings.Answer = (prompt, style) => { messages.Add(prompt); return VBA.VbMsgBoxResult.vbOK; };
+            return messages;
+        }
+
         public static DataTable Query(string sql, params (string name, object value)[] parameters) =>
             Database.Query(sql, parameters.Select(p => Database.Parameter(p.name, p.value)).ToArray());
 

@@ -477,7 +477,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             lbTypeOfValue.Text = Global.TableCostSharingTypeValue + ":";
 
             dtpDateStart.Value = new SQLUtility(SmartApp).GetCurrentDate();
-            dtpDateEnd.MaxDate = DateTime.MaxValue;
+            dtpDateEnd.MaxDate = DateTimePicker.MaximumDateTime;
             // MaxDate is raised first so the far-future default end date is accepted.
             dtpDateEnd.Value = new DateTime(2099, 12, 31);
 

@@ -1,0 +1,84 @@
+using S50cBL22;
+using S50cBO22;
+using SmartBuy.Localization;
+using SmartBuy.Sage50c.Forms;
+using SmartBuy.Sage50c.Handlers;
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using static SmartBuy.Tests.TestHost;
+
+namespace SmartBuy.Tests
+{
+    public class ItemScreenTests
+    {
+        readonly ExtenderEvents events = new ExtenderEvents();
+        readonly ManagementConsole console = new ManagementConsole();
+
+        public ItemScreenTests()
+        {
+            Reset();
+            new ItemHandler(SmartApp).SetEventHandler(events);
+        }
+
+        FormItemTab OpenItem(string itemID)
+        {
+            Assert.True(events.Raise("OnInitialize", new ExtendedPropertyList { ["IManagementConsole"] = console }).Success);
+            events.Raise("OnLoad", new Item { ItemID = itemID });
+            console.Window.Show();
+            return (FormItemTab)console.Panels.Single();
+        }
+
+        static void Insert(Control tab, double supplierID, int typeID, bool percentage, string text, DateTime? start = null, DateTime? end = null)
+        {
+            Find<ComboBox>(tab, "cbSupplier").SelectedValue = supplierID.ToString();
+            Find<ComboBox>(tab, "cbSharingCostTypeID").SelectedValue = typeID;
+            Find<ComboBox>(tab, "cbValueOrPercentage").SelectedIndex = percentage ? 1 : 0;
+            Find<TextBox>(tab, "txSharingCostValueOrPercentage").Text = text;
+            Find<DateTimePicker>(tab, "dtpDateStart").Value = start ?? new DateTime(2026, 1, 1);
+            Find<DateTimePicker>(tab, "dtpDateEnd").Value = end ?? new DateTime(2026, 12, 31);
+            Find<Button>(tab, "bInsert").PerformClick();
+        }
+
+        static DataTable Grid(Control tab) => (DataTable)Find<DataGridView>(tab, "dtSharingCostItem").DataSource;
+
+        [Fact]
+        public void Item_rules_are_added_in_the_panel_and_saved_with_the_item()
+        {
+            ExtensibilityHelperTests.AddRule("A1", 2, 2, null, 10);
+            var tab = OpenItem("A1");
+            Assert.Equal(1, Grid(tab).Rows.Count);
+
+            Insert(tab, 1, 1, false, "2,5");
+            Assert.Equal(2, Grid(tab).Rows.Count);
+            Assert.Equal("Total Cost3,5000 $", Find<Label>(tab, "lbTotalSharingCost").Text);
+
+            events.Raise("OnSave", new ExtendedPropertyList { ["Data"] = new Item { ItemID = "A1" }, ["IsNew"] = false });
+
+            var rules = new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostItem("A1", 0, DateTime.Now, false).OrderBy(r => r.SupplierID).ToList();
+            Assert.Equal(new[] { 1d, 2d }, rules.Select(r => r.SupplierID));
+            Assert.Equal(2.5m, rules[0].SharingCostValue);
+            Assert.Equal(10m, rules[1].SharingCostPercentage);
+        }
+
+        [Fact]
+        public void The_panel_refuses_wrong_rules_with_their_message()
+        {
+            var messages = HostMessages();
+            var tab = OpenItem("A1");
+
+            Insert(tab, 1, 1, false, "abc");
+            Insert(tab, 1, 1, true, "101");
+            Insert(tab, 1, 1, false, "0");
+            Insert(tab, 1, 2, true, "-1");
+            Insert(tab, 1, 1, false, "3");
+            Insert(tab, 1, 1, false, "4", new DateTime(2026, 6, 1), new DateTime(2027, 6, 1));
+
+            Assert.Equal(new[] { Global.ErrorInvalidNumber, Global.ErrorPercentageValueCannotBeSuperiorTo100, Global.ErrorValueValueCannotBeLessTo0,
+                Global.ErrorPercentageValueCannotBeLessTo0, Global.ErrorDatesIntercept }, messages);
+            Assert.Equal(1, Grid(tab).Rows.Count);
+        }
+    }
+}
