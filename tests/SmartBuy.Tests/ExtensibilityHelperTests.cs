@@ -34,7 +34,7 @@ namespace SmartBuy.Tests
             return transaction;
         }
 
-        internal static void AddRule(string itemID, double supplierID, int typeID, decimal? value, decimal? percentage, string start = "2026-01-01", string end = "2026-12-31") =>
+        internal static void AddRule(string itemID, double supplierID, int typeID, decimal? value, decimal? percentage, string start = "2020-01-01", string end = "2099-12-31") =>
             Query("INSERT INTO UX_SD_Buy_SharingCost_Item (ItemID, SupplierID, SharingCostTypeID, SharingCostTypeIDItemID, SharingCostValue, SharingCostPercentage, DateStart, DateEnd) " +
                   "VALUES (@i, @s, @t, @ti, @v, @p, @ds, @de)", ("@i", itemID), ("@s", supplierID), ("@t", typeID), ("@ti", typeID == 1 ? "FRETE" : "SEGURO"),
                   ("@v", value), ("@p", percentage), ("@ds", DateTime.Parse(start)), ("@de", DateTime.Parse(end)));

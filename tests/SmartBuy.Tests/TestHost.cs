@@ -30,6 +30,7 @@ namespace SmartBuy.Tests
             var smartApp = new SmartApp();
             smartApp.Init(string.Empty, "SmartBUY", "v1.0.0", ignoreDataBase: true, smartSoft: false);
             new SQL(smartApp).CreateTables();
+            HostMessages();
             return smartApp;
         }
 

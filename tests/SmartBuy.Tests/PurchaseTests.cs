@@ -1,0 +1,152 @@
+using S50cBL22;
+using S50cBO22;
+using SmartBuy.Localization;
+using SmartBuy.Models;
+using SmartBuy.Sage50c.Forms;
+using SmartBuy.Sage50c.Handlers;
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using static SmartBuy.Tests.TestHost;
+
+namespace SmartBuy.Tests
+{
+    /// <summary>The purchase screen as the host raises it, behind the licence gate: the test builds the handler.</summary>
+    public class PurchaseTests
+    {
+        readonly ExtenderEvents header = new ExtenderEvents();
+        readonly ExtenderEvents detail = new ExtenderEvents();
+        readonly BSOItemTransaction manager;
+        readonly App app = new App(SmartApp) { Settings = new SettingsModel { TransDocuments = { "FC" }, TransSerial = "1", ShowSharingCostWindow = false } };
+
+        public PurchaseTests()
+        {
+            Reset();
+            ExtensibilityHelperTests.AddRule("A1", 1, 1, 5, null);
+            ExtensibilityHelperTests.AddRule("A1", 1, 2, null, 10);
+            ExtensibilityHelperTests.AddRule("A2", 1, 1, 7, null);
+            var handler = new BuyTransactionHandler(SmartApp, app);
+            handler.SetHeaderEventsHandler(header);
+            handler.SetDetailEventsHandler(detail);
+            manager = new BSOItemTransaction { HeaderEvents = header, Transaction = new ItemTransaction { TransDocument = "FC", TransSerial = "1", PartyID = 1 } };
+        }
+
+        ExtendedEventResult Open(bool load = false)
+        {
+            var result = header.Raise("OnInitialize", new ExtendedPropertyList { ["TransactionManager"] = manager });
+            header.Raise("OnNew");
+            if (load) header.Raise("OnLoad", manager.Transaction);
+            return result;
+        }
+
+        void AddLine(string itemID, double quantity, double price)
+        {
+            var line = new ItemTransactionDetailClass { ItemID = itemID, Quantity = quantity, UnitPrice = price, LineItemID = manager.Transaction.Details.Count + 1, TotalAmount = quantity * price };
+            manager.Transaction.Details.Add(line);
+            detail.Raise("OnValidating", new ExtendedPropertyList { ["Data"] = line });
+        }
+
+        static DataTable Shares() => Query("SELECT ItemID, LineItemID, SharingCostTypeID, SharingCostFinal, TransDocumentSharingCost FROM UX_SD_Buy_SharingCost_BuyTransaction ORDER BY LineItemID, SharingCostTypeID");
+
+        [Fact]
+        public void A_new_purchase_gets_its_shares_on_line_entry_and_saves_them_with_a_linked_cost_document()
+        {
+            var menu = (ExtenderMenuItems)Open().ResultData;
+            AddLine("A1", 2, 50);
+            AddLine("A2", 1, 200);
+
+            Assert.True(manager.TransactionFinishCompleted(true));
+
+            Assert.Equal(new[] { "_menuSharingCosts", "_menuSharingCostsFix", App._FunctionGenerateSharingCostsForMissingItems, App._FunctionImportDocuments }, menu.Select(m => m.Key));
+            Assert.Equal(new[] { "A1/1/1/10/RCSD", "A1/1/2/10/RCSD", "A2/2/1/7/RCSD" }, Shares().Rows.Cast<DataRow>().Select(r => $"{r[0]}/{r[1]}/{r[2]}/{Convert.ToDecimal(r[3]):0.##}/{r[4]}"));
+            Assert.Equal(27d, Convert.ToDouble(Scalar("SELECT TotalOtherCostAmount FROM BuyTransaction WHERE TransDocument = 'FC'")));
+            Assert.Equal(new[] { 20d, 7d }, Query("SELECT TotalOtherCostsAmount FROM StockHistory WHERE TransDocument = 'FC' ORDER BY LineItemID").Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r[0])));
+            Assert.Equal(27d, Convert.ToDouble(Scalar("SELECT TotalTransactionAmount FROM BuyTransaction WHERE TransDocument = 'RCSD'")));
+        }
+
+        [Fact]
+        public void With_the_cost_window_the_line_takes_the_shares_the_user_confirms()
+        {
+            app.Settings.ShowSharingCostWindow = true;
+            ExtensibilityHelperTests.AddRule("A1", 1, 2, null, 20, "2020-01-01", "2020-12-31");
+            ExtensibilityHelperTests.AddRule("A1", 2, 1, 9, null);
+            Open();
+            DataTable shown = null;
+
+            var titles = WithDialogs(() => AddLine("A1", 2, 50), form =>
+            {
+                var tab = (FormItemTab)form;
+                shown = ((DataTable)Find<DataGridView>(tab, "dtSharingCostItem").DataSource).Copy();
+                Assert.False(Find<DateTimePicker>(tab, "dtpDateStart").Visible);
+                tab.AddSharingCostPrice = true;
+                Find<Button>(tab, "btnSave").PerformClick();
+            });
+            manager.TransactionFinishCompleted(true);
+
+            Assert.Equal(new[] { Global.LabelSharingCost }, titles);
+            Assert.Equal(new object[] { 10m, DBNull.Value }, shown.Rows.Cast<DataRow>().Select(r => r[Global.TableCostSharingValue]));
+            Assert.Equal(new[] { 10m, 10m }, Shares().Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r[3])));
+        }
+
+        [Fact]
+        public void A_removed_line_drops_its_shares_and_the_later_lines_move_up()
+        {
+            Open();
+            AddLine("A1", 1, 10);
+            AddLine("A2", 1, 10);
+            AddLine("A1", 1, 100);
+
+            manager.RemoveDetail(2);
+            manager.TransactionFinishCompleted(true);
+
+            Assert.Equal(new[] { "A1/1", "A1/1", "A1/2", "A1/2" }, Shares().Rows.Cast<DataRow>().Select(r => $"{r[0]}/{r[1]}"));
+        }
+
+        [Fact]
+        public void Changing_the_supplier_drops_the_shares()
+        {
+            var messages = HostMessages();
+            Open();
+            AddLine("A1", 1, 10);
+
+            manager.ChangeParty(2);
+            manager.TransactionFinishCompleted(true);
+
+            Assert.Equal(new[] { Global.InfoDocumentPartitionCostWillBeRemovedPartyChanged }, messages);
+            Assert.Equal(0, Shares().Rows.Count);
+        }
+
+        [Fact]
+        public void Validating_refuses_freight_with_shares_and_a_second_save_of_a_document_with_stored_shares()
+        {
+            var messages = HostMessages();
+            Open();
+            AddLine("A1", 1, 10);
+            manager.Transaction.TotalFreightAmount = 5;
+            Assert.False(manager.TransactionFinishCompleted(true));
+            manager.Transaction.TotalFreightAmount = 0;
+            Assert.True(manager.TransactionFinishCompleted(true));
+
+            Open(load: true);
+            Assert.False(manager.TransactionFinishCompleted(true));
+
+            Assert.Equal(new[] { Global.ErrorTotalFreightAmountBiggerThanZero, Global.ErrorCannotChangeSmartBuyDoc }, messages);
+        }
+
+        [Fact]
+        public void A_failing_cost_document_post_removes_the_saved_shares()
+        {
+            var messages = HostMessages();
+            Query("DELETE FROM Document WHERE TransDocument = 'RCSD'");
+            Open();
+            AddLine("A1", 1, 10);
+
+            Assert.False(manager.TransactionFinishCompleted(true));
+
+            Assert.Equal(new[] { Global.ErrorGeneric }, messages);
+            Assert.Equal(0, Shares().Rows.Count);
+        }
+    }
+}
