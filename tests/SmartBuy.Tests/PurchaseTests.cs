@@ -16,9 +16,9 @@ namespace SmartBuy.Tests
     /// <summary>The purchase screen as the host raises it, behind the licence gate: the test builds the handler.</summary>
     public class PurchaseTests
     {
-        readonly ExtenderEvents header = new ExtenderEvents();
+        internal readonly ExtenderEvents Header = new ExtenderEvents();
         readonly ExtenderEvents detail = new ExtenderEvents();
-        readonly BSOItemTransaction manager;
+        internal readonly BSOItemTransaction Manager;
         readonly App app = new App(SmartApp) { Settings = new SettingsModel { TransDocuments = { "FC" }, TransSerial = "1", ShowSharingCostWindow = false } };
 
         public PurchaseTests()
@@ -28,23 +28,23 @@ namespace SmartBuy.Tests
             ExtensibilityHelperTests.AddRule("A1", 1, 2, null, 10);
             ExtensibilityHelperTests.AddRule("A2", 1, 1, 7, null);
             var handler = new BuyTransactionHandler(SmartApp, app);
-            handler.SetHeaderEventsHandler(header);
+            handler.SetHeaderEventsHandler(Header);
             handler.SetDetailEventsHandler(detail);
-            manager = new BSOItemTransaction { HeaderEvents = header, Transaction = new ItemTransaction { TransDocument = "FC", TransSerial = "1", PartyID = 1 } };
+            Manager = new BSOItemTransaction { HeaderEvents = Header, Transaction = new ItemTransaction { TransDocument = "FC", TransSerial = "1", PartyID = 1 } };
         }
 
-        ExtendedEventResult Open(bool load = false)
+        internal ExtendedEventResult Open(bool load = false)
         {
-            var result = header.Raise("OnInitialize", new ExtendedPropertyList { ["TransactionManager"] = manager });
-            header.Raise("OnNew");
-            if (load) header.Raise("OnLoad", manager.Transaction);
+            var result = Header.Raise("OnInitialize", new ExtendedPropertyList { ["TransactionManager"] = Manager });
+            Header.Raise("OnNew");
+            if (load) Header.Raise("OnLoad", Manager.Transaction);
             return result;
         }
 
-        void AddLine(string itemID, double quantity, double price)
+        internal void AddLine(string itemID, double quantity, double price)
         {
-            var line = new ItemTransactionDetailClass { ItemID = itemID, Quantity = quantity, UnitPrice = price, LineItemID = manager.Transaction.Details.Count + 1, TotalAmount = quantity * price };
-            manager.Transaction.Details.Add(line);
+            var line = new ItemTransactionDetailClass { ItemID = itemID, Quantity = quantity, UnitPrice = price, LineItemID = Manager.Transaction.Details.Count + 1, TotalAmount = quantity * price };
+            Manager.Transaction.Details.Add(line);
             detail.Raise("OnValidating", new ExtendedPropertyList { ["Data"] = line });
         }
 
@@ -57,7 +57,7 @@ namespace SmartBuy.Tests
             AddLine("A1", 2, 50);
             AddLine("A2", 1, 200);
 
-            Assert.True(manager.TransactionFinishCompleted(true));
+            Assert.True(Manager.TransactionFinishCompleted(true));
 
             Assert.Equal(new[] { "_menuSharingCosts", "_menuSharingCostsFix", App._FunctionGenerateSharingCostsForMissingItems, App._FunctionImportDocuments }, menu.Select(m => m.Key));
             Assert.Equal(new[] { "A1/1/1/10/RCSD", "A1/1/2/10/RCSD", "A2/2/1/7/RCSD" }, Shares().Rows.Cast<DataRow>().Select(r => $"{r[0]}/{r[1]}/{r[2]}/{Convert.ToDecimal(r[3]):0.##}/{r[4]}"));
@@ -83,7 +83,7 @@ namespace SmartBuy.Tests
                 tab.AddSharingCostPrice = true;
                 Find<Button>(tab, "btnSave").PerformClick();
             });
-            manager.TransactionFinishCompleted(true);
+            Manager.TransactionFinishCompleted(true);
 
             Assert.Equal(new[] { Global.LabelSharingCost }, titles);
             Assert.Equal(new object[] { 10m, DBNull.Value }, shown.Rows.Cast<DataRow>().Select(r => r[Global.TableCostSharingValue]));
@@ -98,8 +98,8 @@ namespace SmartBuy.Tests
             AddLine("A2", 1, 10);
             AddLine("A1", 1, 100);
 
-            manager.RemoveDetail(2);
-            manager.TransactionFinishCompleted(true);
+            Manager.RemoveDetail(2);
+            Manager.TransactionFinishCompleted(true);
 
             Assert.Equal(new[] { "A1/1", "A1/1", "A1/2", "A1/2" }, Shares().Rows.Cast<DataRow>().Select(r => $"{r[0]}/{r[1]}"));
         }
@@ -111,8 +111,8 @@ namespace SmartBuy.Tests
             Open();
             AddLine("A1", 1, 10);
 
-            manager.ChangeParty(2);
-            manager.TransactionFinishCompleted(true);
+            Manager.ChangeParty(2);
+            Manager.TransactionFinishCompleted(true);
 
             Assert.Equal(new[] { Global.InfoDocumentPartitionCostWillBeRemovedPartyChanged }, messages);
             Assert.Equal(0, Shares().Rows.Count);
@@ -124,13 +124,13 @@ namespace SmartBuy.Tests
             var messages = HostMessages();
             Open();
             AddLine("A1", 1, 10);
-            manager.Transaction.TotalFreightAmount = 5;
-            Assert.False(manager.TransactionFinishCompleted(true));
-            manager.Transaction.TotalFreightAmount = 0;
-            Assert.True(manager.TransactionFinishCompleted(true));
+            Manager.Transaction.TotalFreightAmount = 5;
+            Assert.False(Manager.TransactionFinishCompleted(true));
+            Manager.Transaction.TotalFreightAmount = 0;
+            Assert.True(Manager.TransactionFinishCompleted(true));
 
             Open(load: true);
-            Assert.False(manager.TransactionFinishCompleted(true));
+            Assert.False(Manager.TransactionFinishCompleted(true));
 
             Assert.Equal(new[] { Global.ErrorTotalFreightAmountBiggerThanZero, Global.ErrorCannotChangeSmartBuyDoc }, messages);
         }
@@ -143,7 +143,7 @@ namespace SmartBuy.Tests
             Open();
             AddLine("A1", 1, 10);
 
-            Assert.False(manager.TransactionFinishCompleted(true));
+            Assert.False(Manager.TransactionFinishCompleted(true));
 
             Assert.Equal(new[] { Global.ErrorGeneric }, messages);
             Assert.Equal(0, Shares().Rows.Count);

@@ -70,21 +70,27 @@ namespace SmartBuy.Tests
         public static List<string> WithDialogs(Action action, Action<Form> answer = null)
         {
             var seen = new List<string>();
+            var handled = new HashSet<Form>();
+            Exception failure = null;
             using (var timer = new System.Windows.Forms.Timer { Interval = 150 })
             {
                 timer.Tick += (s, e) =>
                 {
-                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && handled.Add(f)).ToList())
                     {
-                        timer.Stop();
                         seen.Add(form.Text);
-                        (answer ?? (f => f.Close()))(form);
-                        timer.Start();
+                        // Answered from the message loop, so that windows the answer opens are answered too.
+                        form.BeginInvoke(new Action(() =>
+                        {
+                            try { (answer ?? (f => f.Close()))(form); }
+                            catch (Exception ex) { failure = failure ?? ex; form.Close(); }
+                        }));
                     }
                 };
                 timer.Start();
                 action();
             }
+            if (failure != null) throw failure;
             return seen;
         }
     }

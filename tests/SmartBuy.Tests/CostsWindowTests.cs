@@ -1,0 +1,99 @@
+using S50cBL22;
+using SmartBuy.Localization;
+using SmartBuy.Sage50c.Forms;
+using SmartBuy.Sage50c.Forms.UserControls;
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using Xunit;
+using static SmartBuy.Tests.TestHost;
+
+namespace SmartBuy.Tests
+{
+    public class CostsWindowTests
+    {
+        readonly PurchaseTests purchase = new PurchaseTests();
+
+        /// <summary>A saved purchase FC 1/1 with A1 2 x 50, A2 1 x 200 and A1 1 x 100, and shares of two types.</summary>
+        FormBuyTransactionSharingCost OpenWindow(Action<FormBuyTransactionSharingCost> use)
+        {
+            purchase.Open();
+            purchase.AddLine("A1", 2, 50);
+            purchase.AddLine("A2", 1, 200);
+            purchase.AddLine("A1", 1, 100);
+            Assert.True(purchase.Manager.TransactionFinishCompleted(true));
+            purchase.Open(load: true);
+            FormBuyTransactionSharingCost window = null;
+            WithDialogs(() => purchase.Header.Raise("OnMenuItem", "_menuSharingCosts"), form =>
+            {
+                if (form is FormBuyTransactionSharingCost costs)
+                {
+                    window = costs;
+                    use(costs);
+                    costs.Close();
+                }
+                else if (form.ControlBox) form.Close();
+            });
+            return window;
+        }
+
+        static void Edit(DataGridView grid, string column, int row, string text)
+        {
+            grid.CurrentCell = grid[column, row];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+
+        [Fact]
+        public void The_window_shows_edits_and_saves_the_shares_of_the_document()
+        {
+            DataTable lines = null, totals = null;
+            double[] pie = null;
+            string[] types = null;
+            OpenWindow(window =>
+            {
+                var grid = Find<DataGridView>(window, "dtGridBuyTransactionView");
+                Edit(grid, "ListSharingCost-2-Percentage", 1, "5");
+                Edit(grid, "ListSharingCost-1-UnitValue", 2, "4");
+                Find<DataGridView>(window, "dtGridBuyTransactionViewTotals").Columns.Cast<DataGridViewColumn>().ToList();
+                lines = ((DataTable)grid.DataSource).Copy();
+                totals = ((DataTable)Find<DataGridView>(window, "dtGridBuyTransactionViewTotals").DataSource).Copy();
+                pie = Find<Chart>(window, "chartPercetange").Series[0].Points.Select(p => p.Value).ToArray();
+                types = ((DataTable)Find<DataGridView>(window, "dtGridBuyTransactionViewTypes").DataSource).Rows.Cast<DataRow>().Select(r => r["Tipo"].ToString()).ToArray();
+                grid["Memo", 1].Value = "frete urgente";
+                Find<HtmlEditor>(window, "htmlEditor1").HtmlContent = "<p>Contentor 40'</p>";
+                Assert.True(window.Save());
+            });
+
+            Assert.Equal(new[] { "Frete", "Seguro" }, types);
+            Assert.Equal(new[] { 10m, 7m, 4m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-1-Value"]), 2)));
+            Assert.Equal(new[] { 10m, 10m, 10m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-2-Value"]), 2)));
+            Assert.Equal(51m, Math.Round(Convert.ToDecimal(totals.Rows[0][Global.TableTotalOtherCostAmount]), 2));
+            Assert.Equal(new[] { 52.38, 47.62 }, pie);
+            var stored = new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostBuyTransaction("FC", "1", 1);
+            Assert.Equal(51m, Math.Round(stored.Sum(s => s.SharingCostFinal ?? 0), 2));
+            Assert.Equal("<p>Contentor 40'</p>", new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostBuyTransactionInfoTotal("FC", "1", 1).Memo);
+            Assert.Equal("frete urgente", new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostBuyTransactionInfoLine("FC", "1", 1).Single(l => l.ItemID == "A2").Memo);
+        }
+    
+
+        [Fact]
+        public void A_value_typed_in_the_totals_row_is_spread_over_the_lines_by_their_totals()
+        {
+            DataTable lines = null;
+            OpenWindow(window =>
+            {
+                Edit(Find<DataGridView>(window, "dtGridBuyTransactionViewTotals"), "ListSharingCost-2-Value", 0, "60");
+                Edit(Find<DataGridView>(window, "dtGridBuyTransactionViewTotals"), "ListSharingCost-1-Percentage", 0, "1");
+                lines = ((DataTable)Find<DataGridView>(window, "dtGridBuyTransactionView").DataSource).Copy();
+            });
+
+            Assert.Equal(new[] { 15m, 30m, 15m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-2-Value"]), 2)));
+            Assert.Equal(new[] { 1m, 2m, 1m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-1-Value"]), 2)));
+            Assert.Equal(new[] { 0.5m, 2m, 1m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-1-UnitValue"]), 2)));
+        }
+    }
+}
