@@ -55,17 +55,17 @@ namespace SmartFramework.Sage50c.Views.Component
             set { loadOnInitialize = value; if (value && Core.AppHelpers.SmartApp != null) Load(); }
         }
 
-        /// <summary>The query whose first column is the value and second the text.</summary>
+        /// <summary>The query whose first column is the value and second the text; none leaves the items to the subclass.</summary>
         protected virtual string Sql => null;
 
         protected virtual bool Keep(DataRow row) => true;
 
         public void Load()
         {
+            if (Sql == null) return;
             var items = new List<ComboboxItem>();
             if (AddEmptyLine) items.Add(new ComboboxItem { Text = AddEmptyLineText, Value = AddEmptyLineValue });
-            if (Sql != null)
-                items.AddRange(Database.Query(Sql).Rows.Cast<DataRow>().Where(Keep).Select(r => new ComboboxItem { Value = r[0], Text = Convert.ToString(r[1]) }));
+            items.AddRange(Database.Query(Sql).Rows.Cast<DataRow>().Where(Keep).Select(r => new ComboboxItem { Value = r[0], Text = Convert.ToString(r[1]) }));
             DataSource = null;
             DisplayMember = nameof(ComboboxItem.Text);
             ValueMember = nameof(ComboboxItem.Value);

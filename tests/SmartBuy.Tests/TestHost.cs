@@ -90,7 +90,7 @@ namespace SmartBuy.Tests
                 timer.Start();
                 action();
             }
-            if (failure != null) throw failure;
+            if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
             return seen;
         }
     }

@@ -124,7 +124,7 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                 // from the first paint.
                 foreach (DataRow row in data.Rows)
                 {
-                    ApplyDefaultValuesToRow(row);
+                    ApplyDefaultValuesToRow(row, Convert.ToString(row["ItemID"]));
                 }
 
                 // The tick-box column must exist before binding. Inserted at index 0, it stays to
