@@ -148,5 +148,74 @@ namespace SmartBuy.Tests
             Assert.Equal(new[] { Global.ErrorGeneric }, messages);
             Assert.Equal(0, Shares().Rows.Count);
         }
+    
+
+        /// <summary>A saved purchase for supplier 1 with no shares, loaded in the screen.</summary>
+        void LoadPurchaseWithoutShares()
+        {
+            Manager.Transaction.Details.Add(new ItemTransactionDetailClass { ItemID = "A1", Quantity = 1, UnitPrice = 10 });
+            SmartApp.Engine.DSOCache.ItemTransactionProvider.Save(Manager.Transaction, false, false);
+            Open(load: true);
+        }
+
+        static void AnswerYes(Form form)
+        {
+            if (form.GetType().Name == "MessageBoxForm") form.DialogResult = DialogResult.Yes;
+            else if (form.ControlBox) form.Close();
+        }
+
+        [Fact]
+        public void The_fix_menu_asks_rebuilds_the_missing_shares_and_then_refuses()
+        {
+            LoadPurchaseWithoutShares();
+
+            var first = WithDialogs(() => Header.Raise("OnMenuItem", "_menuSharingCostsFix"), AnswerYes);
+            var second = WithDialogs(() => Header.Raise("OnMenuItem", "_menuSharingCostsFix"), AnswerYes);
+            Manager.Transaction.PartyID = 0;
+            Query("DELETE FROM UX_SD_Buy_SharingCost_BuyTransaction");
+            var third = WithDialogs(() => Header.Raise("OnMenuItem", "_menuSharingCostsFix"), AnswerYes);
+
+            Assert.Equal(2, first.Count(t => t == "SmartBuy"));
+            Assert.Equal(new[] { "SmartBuy" }, second);
+            Assert.Equal(new[] { "SmartBuy" }, third);
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM BuyTransaction WHERE TransDocument IN ('FC', 'RCSD')")));
+        }
+
+        [Fact]
+        public void The_costs_menu_rebuilds_missing_shares_silently_then_opens_the_window()
+        {
+            LoadPurchaseWithoutShares();
+
+            var titles = WithDialogs(() => Header.Raise("OnMenuItem", "_menuSharingCosts"), AnswerYes);
+
+            Assert.Contains(Global.LabelSharingCost, titles);
+            Assert.Equal(2, Shares().Rows.Count);
+        }
+
+        [Fact]
+        public void The_generate_menu_gives_the_chosen_supplier_rules_for_the_items_without_one()
+        {
+            Open();
+
+            WithDialogs(() => Header.Raise("OnMenuItem", App._FunctionGenerateSharingCostsForMissingItems), form =>
+            {
+                if (!form.ControlBox || form.GetType().Name == "MessageBoxForm") { form.Close(); return; }
+                var supplier = Find<ComboBox>(form, "comboBoxSupplier1");
+                supplier.SelectedValue = 2d;
+                typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(supplier, new object[] { new KeyEventArgs(Keys.Return) });
+            });
+
+            Assert.Equal(8L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM UX_SD_Buy_SharingCost_Item WHERE SupplierID = 2")));
+        }
+
+        [Fact]
+        public void The_import_menu_opens_the_wizard()
+        {
+            Open();
+
+            var titles = WithDialogs(() => Header.Raise("OnMenuItem", App._FunctionImportDocuments));
+
+            Assert.Equal(new[] { Global.LabelDocAssistant }, titles);
+        }
     }
 }
