@@ -9,7 +9,7 @@ for p in mono-complete libgdiplus xvfb xauth mariadb-server; do dpkg -s "$p" >/d
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
-./stubs/db/start.sh
+./stubs/db/start.sh --fresh
 dotnet build SmartBuy.slnx -nologo -v q
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 log="$(mktemp)"

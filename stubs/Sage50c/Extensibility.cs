@@ -6,6 +6,7 @@ using S50cBO22;
 using S50cDL22;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace S50cBL22
@@ -48,6 +49,9 @@ namespace S50cBL22
         }
 
         public void RaiseDispose() => OnDispose?.Invoke();
+
+        /// <summary>True once an extender has subscribed to any of the events.</summary>
+        public bool HasHandlers => new Delegate[] { OnInitialize, OnLoad, OnNew, OnSave, OnValidating, OnDelete, OnMenuItem, OnDispose }.Any(d => d != null);
     }
 
     public class ExtenderSystemEvents : ExtenderEvents

@@ -13,7 +13,10 @@ if ! mariadb-admin --protocol=tcp -h127.0.0.1 -P"$port" -uroot ping >/dev/null 2
      --log-error="$dir/err.log" >/dev/null 2>&1 &)
   for _ in $(seq 60); do mariadb-admin --protocol=tcp -h127.0.0.1 -P"$port" -uroot ping >/dev/null 2>&1 && break; sleep 1; done
 fi
-mariadb --protocol=tcp -h127.0.0.1 -P"$port" -uroot -e "DROP DATABASE IF EXISTS smartbuy; CREATE DATABASE smartbuy;
-  DROP USER IF EXISTS ''@'localhost'; CREATE USER IF NOT EXISTS 'smartbuy'@'%' IDENTIFIED BY 'smartbuy'; GRANT ALL ON smartbuy.* TO 'smartbuy'@'%';"
-mariadb --protocol=tcp -h127.0.0.1 -P"$port" -uroot smartbuy < "$here/host.sql"
+# The company database is kept between starts; --fresh (the tests) lays it anew from host.sql.
+if [ "${1:-}" = "--fresh" ] || ! mariadb --protocol=tcp -h127.0.0.1 -P"$port" -uroot -e "USE smartbuy" 2>/dev/null; then
+  mariadb --protocol=tcp -h127.0.0.1 -P"$port" -uroot -e "DROP DATABASE IF EXISTS smartbuy; CREATE DATABASE smartbuy;
+    DROP USER IF EXISTS ''@'localhost'; CREATE USER IF NOT EXISTS 'smartbuy'@'%' IDENTIFIED BY 'smartbuy'; GRANT ALL ON smartbuy.* TO 'smartbuy'@'%';"
+  mariadb --protocol=tcp -h127.0.0.1 -P"$port" -uroot smartbuy < "$here/host.sql"
+fi
 echo "stand-in database ready on 127.0.0.1:$port"

@@ -13,7 +13,6 @@ namespace SmartBuy.Tests
         public AppTests()
         {
             Reset();
-            File.Delete(settingsFile);
         }
 
         [Fact]

@@ -206,7 +206,6 @@ namespace SmartBuy.Tests
             var profile = (Default)helper.ReadProfilesDataBase().Profiles.Single();
 
             Assert.Equal(("Compras", true, App.QuerySQLDefault), (profile.ProfileName, profile.Active, profile.QuerySQL));
-            System.IO.File.Delete(System.IO.Path.Combine(SettingsFolder, App._AppTitleIDDocAssistant + ".json"));
         }
     }
 }

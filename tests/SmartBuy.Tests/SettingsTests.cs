@@ -25,7 +25,6 @@ namespace SmartBuy.Tests
         public SettingsTests()
         {
             Reset();
-            File.Delete(Path.Combine(SettingsFolder, App._AppTitleIDDocAssistant + ".json"));
             new SystemInfoHandler(SmartApp, app).SetEventHandler(events);
             Assert.True(events.Raise("OnInitialize", new ExtendedPropertyList { ["IManagementConsole"] = console }).Success);
             console.Window.Show();

@@ -34,10 +34,11 @@ namespace SmartBuy.Tests
             return smartApp;
         }
 
-        /// <summary>Empties the documents, rules and master data; adds two items, supplier 1 (EUR) and two cost types.</summary>
+        /// <summary>Empties the local settings, documents, rules and master data; adds two items, supplier 1 (EUR) and two cost types.</summary>
         public static void Reset()
         {
             _ = SmartApp;
+            foreach (var settings in Directory.GetFiles(SettingsFolder, "*.json")) File.Delete(settings);
             foreach (var table in new[] { "UX_SD_Buy_SharingCost_Type", "UX_SD_Buy_SharingCost_Item", "UX_SD_Buy_SharingCost_BuyTransaction",
                 "UX_SD_Buy_SharingCost_BuyTransaction_Info_Line", "UX_SD_Buy_SharingCost_BuyTransaction_Info_Total", "UX_SD_Buy_SharingCost_BuyTransaction_Info_Type",
                 "BuyTransaction", "BuyTransactionDetails", "StockHistory", "BuyShareOtherCostsDetails", "Item", "ItemNames", "Supplier", "Document" })
