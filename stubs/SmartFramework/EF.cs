@@ -274,6 +274,5 @@ namespace SmartFramework.Sage50c.EF
     public class Item
     {
         [Key] public string ItemID { get; set; }
-        public string Description { get; set; }
     }
 }

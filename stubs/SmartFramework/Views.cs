@@ -200,7 +200,6 @@ namespace SmartFramework.Sage50c.Views.UserControls
             Controls.Add(bar);
         }
 
-        public string Status => label.Text;
         public void ProgressBarSetMaximum(int maximum) => bar.Maximum = maximum;
         public void ProgressBarSetValue(int value) => bar.Value = Math.Min(value, bar.Maximum);
         public void ProgressBarStepIncrement() { if (bar.Value < bar.Maximum) bar.PerformStep(); }
@@ -231,8 +230,6 @@ namespace SmartFramework.Sage50c.Views.UserControls
             cancellation = new CancellationTokenSource();
             return Task.Run(() => ExecuteFunction(cancellation.Token));
         }
-
-        public void Cancel() => cancellation?.Cancel();
 
         protected void InvokeAction(Action action)
         {

@@ -61,6 +61,16 @@ namespace SmartBuy.Tests
             Assert.Equal(new[] { 1d, 2d }, rules.Select(r => r.SupplierID));
             Assert.Equal(2.5m, rules[0].SharingCostValue);
             Assert.Equal(10m, rules[1].SharingCostPercentage);
+
+            events.Raise("OnLoad", new Item { ItemID = "A1" });
+            Assert.Equal(2, Grid(tab).Rows.Count);
+            var grid = Find<DataGridView>(tab, "dtSharingCostItem");
+            typeof(DataGridView).GetMethod("OnCellContentClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[Global.TableCostSharingDelete].Index, 0) });
+            Assert.Equal((1, 1), (grid.Rows.Count, Grid(tab).Rows.Count));
+            events.Raise("OnSave", new ExtendedPropertyList { ["Data"] = new Item { ItemID = "A1" }, ["IsNew"] = false });
+
+            Assert.Single(new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostItem("A1", 0, DateTime.Now, false));
         }
 
         [Fact]

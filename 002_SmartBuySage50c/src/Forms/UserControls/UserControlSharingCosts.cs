@@ -872,9 +872,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     && e.RowIndex >= 0
                 )
             {
-                // Removing the grid row raises RowsRemoved, which recomputes the total. The shared
-                // list is synced later by ValidateLines.
-                senderGrid.Rows.RemoveAt(e.RowIndex);
+                // Deleting the bound row removes the grid row, which raises RowsRemoved and
+                // recomputes the total. The shared list is synced later by ValidateLines.
+                ((DataRowView)senderGrid.Rows[e.RowIndex].DataBoundItem).Row.Delete();
             }
         }
     }
