@@ -30,7 +30,7 @@ namespace S50cUtil22
         {
             using (var form = new Form { Text = "Artigos", Width = 500, Height = 400, StartPosition = FormStartPosition.CenterScreen })
             {
-                var grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, SelectionMode = DataGridViewSelectionMode.FullRowSelect, MultiSelect = false };
+                var grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect, MultiSelect = false };
                 var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
                 form.Controls.Add(grid);
                 form.Controls.Add(ok);

@@ -57,5 +57,36 @@ namespace SmartBuy.Tests
             var created = Query("SELECT b.PartyID, d.ItemID, d.Quantity, d.UnitPrice FROM BuyTransaction b JOIN BuyTransactionDetails d ON d.TransDocument = b.TransDocument AND d.TransSerial = b.TransSerial AND d.TransDocNumber = b.TransDocNumber WHERE b.TransDocument = 'FC' ORDER BY b.TransDocNumber, d.LineItemID");
             Assert.Equal(new[] { "1/A1/3/12,5", "2/A2/1/20" }, created.Rows.Cast<DataRow>().Select(r => $"{r[0]}/{r[1]}/{r[2]}/{r[3]}"));
         }
+    
+
+        [Fact]
+        public void Rows_are_added_from_the_item_search_and_deleted_after_asking()
+        {
+            DataTable rows = null;
+            WithDialogs(() => new ImportWizardForm(SmartApp, new App(SmartApp)).ShowDialog(), form =>
+            {
+                if (form is ImportWizardForm wizard)
+                {
+                    Choose(Find<ComboBox>(wizard, "cbProfile"), "Outro");
+                    var grid = Find<DataGridView>(Find<ImportWizardFormPanel1>(wizard, "importWizardFormPanel1"), "dataGridView1");
+                    Find<Button>(wizard, "BAdd").PerformClick();
+                    grid.ClearSelection();
+                    grid.Rows[0].Selected = true;
+                    Find<Button>(wizard, "BDelete").PerformClick();
+                    rows = ((DataTable)grid.DataSource).Copy();
+                    wizard.Close();
+                }
+                else if (form.Text == "Artigos")
+                {
+                    var items = form.Controls.OfType<DataGridView>().Single();
+                    items.CurrentCell = items.Rows.Cast<DataGridViewRow>().Single(r => Equals("SEGURO", r.Cells["ItemID"].Value)).Cells[0];
+                    form.AcceptButton.PerformClick();
+                }
+                else if (form.GetType().Name == "MessageBoxForm") form.DialogResult = DialogResult.Yes;
+            });
+
+            Assert.Equal(new[] { "A2/1/20", "A2/1/20", "SEGURO/1/0" }, rows.Rows.Cast<DataRow>().Select(r => $"{r["ItemID"]}/{r["Quantity"]}/{r["UnitPrice"]}"));
+            Assert.Equal("Seguro", rows.Rows[2]["Description"]);
+        }
     }
 }
