@@ -67,7 +67,7 @@ namespace SmartFramework.Sage50c.Extensions.Collections
         {
             int count = 0;
             var keys = KeyColumns.Length > 0 ? KeyColumns : Columns;
-            string where(object[] original) => string.Join(" AND ", keys.Select(k => $"{k.Name} <=> @k{Array.IndexOf(Columns, k)}"));
+            var where = string.Join(" AND ", keys.Select(k => $"{k.Name} <=> @k{Array.IndexOf(Columns, k)}"));
             MySqlCommand command(string sql, object[] original, T row)
             {
                 var cmd = new MySqlCommand(sql, connection);
@@ -80,7 +80,7 @@ namespace SmartFramework.Sage50c.Extensions.Collections
             }
             foreach (var row in removed.Where(r => loaded != null && loaded.ContainsKey(r)).ToList())
             {
-                count += command($"DELETE FROM {Table} WHERE {where(loaded[row])}", loaded[row], null).ExecuteNonQuery();
+                count += command($"DELETE FROM {Table} WHERE {where}", loaded[row], null).ExecuteNonQuery();
                 loaded.Remove(row);
             }
             removed.Clear();
@@ -89,7 +89,7 @@ namespace SmartFramework.Sage50c.Extensions.Collections
                 var now = Values(pair.Key);
                 if (now.SequenceEqual(pair.Value)) continue;
                 var set = string.Join(", ", Columns.Where(c => c != Identity).Select(c => $"{c.Name} = @v{Array.IndexOf(Columns, c)}"));
-                count += command($"UPDATE {Table} SET {set} WHERE {where(pair.Value)}", pair.Value, pair.Key).ExecuteNonQuery();
+                count += command($"UPDATE {Table} SET {set} WHERE {where}", pair.Value, pair.Key).ExecuteNonQuery();
                 loaded[pair.Key] = now;
             }
             foreach (var row in added)

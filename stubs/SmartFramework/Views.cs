@@ -209,8 +209,6 @@ namespace SmartFramework.Sage50c.Views.UserControls
     /// <summary>Runs ExecuteFunction on a worker with a cancellation token; InvokeAction runs on the UI thread.</summary>
     public class UserControlProgressBarFinal : UserControl
     {
-        CancellationTokenSource cancellation;
-
         public UserControlProgressBarFinal()
         {
             progressBarUserControl1 = new ProgressBarUserControl { Dock = DockStyle.Fill };
@@ -225,11 +223,7 @@ namespace SmartFramework.Sage50c.Views.UserControls
 
         public virtual void ExecuteFunction(CancellationToken cancellationToken) { }
 
-        public Task Start()
-        {
-            cancellation = new CancellationTokenSource();
-            return Task.Run(() => ExecuteFunction(cancellation.Token));
-        }
+        public Task Start() => Task.Run(() => ExecuteFunction(new CancellationTokenSource().Token));
 
         protected void InvokeAction(Action action)
         {

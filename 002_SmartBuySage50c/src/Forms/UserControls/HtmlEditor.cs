@@ -32,18 +32,20 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 Controls.Add(tbHtml);
             }
 
-            if (IsHandleCreated) BeginInvoke(new Action(() => OnBrowserReady?.Invoke(this, EventArgs.Empty)));
-            else browserReadyPending = true;
+            browserReadyPending = true;
+            if (IsHandleCreated) RaiseBrowserReady();
         }
 
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            if (browserReadyPending)
-            {
-                browserReadyPending = false;
-                BeginInvoke(new Action(() => OnBrowserReady?.Invoke(this, EventArgs.Empty)));
-            }
+            if (browserReadyPending) RaiseBrowserReady();
+        }
+
+        private void RaiseBrowserReady()
+        {
+            browserReadyPending = false;
+            BeginInvoke(new Action(() => OnBrowserReady?.Invoke(this, EventArgs.Empty)));
         }
     }
 }
