@@ -17,7 +17,7 @@ namespace SmartBuy.Tests
         readonly PurchaseTests purchase = new PurchaseTests();
 
         /// <summary>A saved purchase FC 1/1 with A1 2 x 50, A2 1 x 200 and A1 1 x 100, and shares of two types.</summary>
-        FormBuyTransactionSharingCost OpenWindow(Action<FormBuyTransactionSharingCost> use)
+        FormBuyTransactionSharingCost OpenWindow(Action<FormBuyTransactionSharingCost> use, Action<FormItemTab> itemWindow = null)
         {
             purchase.Open();
             purchase.AddLine("A1", 2, 50);
@@ -33,6 +33,11 @@ namespace SmartBuy.Tests
                     window = costs;
                     use(costs);
                     costs.Close();
+                }
+                else if (form is FormItemTab tab && itemWindow != null)
+                {
+                    itemWindow(tab);
+                    tab.Close();
                 }
                 else if (form.ControlBox) form.Close();
             });
@@ -94,6 +99,27 @@ namespace SmartBuy.Tests
             Assert.Equal(new[] { 15m, 30m, 15m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-2-Value"]), 2)));
             Assert.Equal(new[] { 1m, 2m, 1m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-1-Value"]), 2)));
             Assert.Equal(new[] { 0.5m, 2m, 1m }, lines.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDecimal(r["ListSharingCost-1-UnitValue"]), 2)));
+        }
+
+        [Fact]
+        public void A_double_click_on_a_line_shows_the_shares_of_its_item_in_the_document_once()
+        {
+            string[] shown = null;
+            bool inputShown = true;
+            OpenWindow(window =>
+            {
+                var grid = Find<DataGridView>(window, "dtGridBuyTransactionView");
+                typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, 2) });
+            }, tab =>
+            {
+                var grid = Find<DataGridView>(tab, "dtSharingCostItem");
+                shown = grid.Visible ? grid.Rows.Cast<DataGridViewRow>().Select(r => $"{r.Cells[Global.TableCostSharingTypeText].Value} {r.Cells[Global.TableCostSharingValue].Value:0.##}{r.Cells[Global.TableCostSharingPercentage].Value:0.##}").ToArray() : null;
+                inputShown = Find<Button>(tab, "bInsert").Visible;
+            });
+
+            Assert.Equal(new[] { "Frete 10", "Frete 5", "Seguro 10", "Seguro 10" }, shown);
+            Assert.False(inputShown);
         }
     }
 }

@@ -73,12 +73,13 @@ namespace SmartBuy.Tests
             ExtensibilityHelperTests.AddRule("A1", 1, 2, null, 20, "2020-01-01", "2020-12-31");
             ExtensibilityHelperTests.AddRule("A1", 2, 1, 9, null);
             Open();
-            DataTable shown = null;
+            string[] shown = null;
 
             var titles = WithDialogs(() => AddLine("A1", 2, 50), form =>
             {
                 var tab = (FormItemTab)form;
-                shown = ((DataTable)Find<DataGridView>(tab, "dtSharingCostItem").DataSource).Copy();
+                shown = Find<DataGridView>(tab, "dtSharingCostItem").Rows.Cast<DataGridViewRow>()
+                    .Select(r => string.Join("|", r.Cells.Cast<DataGridViewCell>().Where(c => c.Visible).Select(c => c.FormattedValue))).ToArray();
                 Assert.False(Find<DateTimePicker>(tab, "dtpDateStart").Visible);
                 tab.AddSharingCostPrice = true;
                 Find<Button>(tab, "btnSave").PerformClick();
@@ -86,8 +87,21 @@ namespace SmartBuy.Tests
             Manager.TransactionFinishCompleted(true);
 
             Assert.Equal(new[] { Global.LabelSharingCost }, titles);
-            Assert.Equal(new object[] { 10m, DBNull.Value }, shown.Rows.Cast<DataRow>().Select(r => r[Global.TableCostSharingValue]));
+            Assert.Equal(new[] { "1 Fornecedor 1|Frete|10,0000 €||Delete", "1 Fornecedor 1|Seguro||10,00 %|Delete" }, shown);
             Assert.Equal(new[] { 10m, 10m }, Shares().Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r[3])));
+        }
+
+        [Fact]
+        public void A_line_that_reaches_the_save_without_shares_gets_them_for_its_quantity()
+        {
+            Open();
+            AddLine("A1", 1, 10);
+            // Two lines and two shares: the check before the save takes the lines as complete.
+            Manager.Transaction.Details.Add(new ItemTransactionDetailClass { ItemID = "A2", Quantity = 4, UnitPrice = 10, LineItemID = 2, TotalAmount = 40 });
+
+            Assert.True(Manager.TransactionFinishCompleted(true));
+
+            Assert.Equal(new[] { "A1/5", "A1/1", "A2/28" }, Shares().Rows.Cast<DataRow>().Select(r => $"{r[0]}/{Convert.ToDecimal(r[3]):0.##}"));
         }
 
         [Fact]

@@ -23,6 +23,9 @@ namespace SmartBuy.Sage50c.Forms
         {
             this.SmartApp = smartApp;
             InitializeComponent();
+            // Mono's grid rebinds, and so loses its configuration, when its window is created:
+            // create it now, before the properties below load and configure the data.
+            _ = Grid.Handle;
             userControlSharingCosts1.IsNewDocument = isNewDocument;
             cbAddSharingCostPrice.Visible = isNewDocument;
             userControlSharingCosts1.Ev_BTN_Save += (sender, e) =>
@@ -39,11 +42,27 @@ namespace SmartBuy.Sage50c.Forms
         public double UnitPrice { get => userControlSharingCosts1.UnitPrice; set => userControlSharingCosts1.UnitPrice = value; }
         public double Quantity { get => userControlSharingCosts1.Quantity; set => userControlSharingCosts1.Quantity = value; }
         public string ItemID { get => userControlSharingCosts1.ItemID; set => userControlSharingCosts1.ItemID = value; }
-        public bool IsDocumentView { get => userControlSharingCosts1.IsDocumentView; set => userControlSharingCosts1.IsDocumentView = value; }
+        /// <summary>
+        /// Document view hides the input panel, which also holds the grid: the grid stays shown.
+        /// </summary>
+        public bool IsDocumentView
+        {
+            get => userControlSharingCosts1.IsDocumentView;
+            set
+            {
+                userControlSharingCosts1.IsDocumentView = value;
+                if (!value) return;
+                Grid.Parent.Visible = true;
+                foreach (Control control in Grid.Parent.Controls)
+                    control.Visible = control == Grid;
+            }
+        }
         public string Document { get => userControlSharingCosts1.Document; set => userControlSharingCosts1.Document = value; }
         public bool AddSharingCostPrice { get => cbAddSharingCostPrice.Checked; set => cbAddSharingCostPrice.Checked = value; }
 
         #endregion
+
+        private Control Grid => userControlSharingCosts1.Controls.Find("dtSharingCostItem", true)[0];
 
         public List<UX_SD_Buy_SharingCost_Item> GetData() => userControlSharingCosts1.ConvertData();
 

@@ -70,6 +70,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 ControlBox = true,
                 SupplierID = supplierID,
                 CurrentDate = item.CreateDate,
+                Quantity = item.Quantity,
                 ItemID = item.ItemID,
                 IsDocumentView = false,
                 AddSharingCostPrice = !showSharingCostWindow,

@@ -386,8 +386,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             ExtensibilityHelper helper = new ExtensibilityHelper(SmartApp);
             if (IsDocumentView && !string.IsNullOrEmpty(Document))
             {
-                // In document view, entries are added to the shared list rather than replacing it,
-                // and they carry no supplier or dates.
+                // In document view the shared list holds the document's shares, once each; they
+                // carry no supplier or dates.
+                MySharingCostItemList = new List<UX_SD_Buy_SharingCost_Item>();
                 helper.GetUXSDBuySharingCostBuyTransaction(_transDocument, _transSerial, _transDocNumber).ForEach(line =>
                 {
                     MySharingCostItemList.Add(new UX_SD_Buy_SharingCost_Item
