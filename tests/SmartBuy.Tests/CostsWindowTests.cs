@@ -44,14 +44,6 @@ namespace SmartBuy.Tests
             return window;
         }
 
-        static void Edit(DataGridView grid, string column, int row, string text)
-        {
-            grid.CurrentCell = grid[column, row];
-            grid.BeginEdit(true);
-            grid.EditingControl.Text = text;
-            grid.EndEdit();
-        }
-
         [Fact]
         public void The_window_shows_edits_and_saves_the_shares_of_the_document()
         {
@@ -109,8 +101,7 @@ namespace SmartBuy.Tests
             OpenWindow(window =>
             {
                 var grid = Find<DataGridView>(window, "dtGridBuyTransactionView");
-                typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, 2) });
+                Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 2));
             }, tab =>
             {
                 var grid = Find<DataGridView>(tab, "dtSharingCostItem");

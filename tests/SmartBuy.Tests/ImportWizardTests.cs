@@ -5,7 +5,6 @@ using SmartBuy.Sage50c.Forms.Wizard.Import;
 using System;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using static SmartBuy.Tests.TestHost;
@@ -28,7 +27,7 @@ namespace SmartBuy.Tests
         static void Choose(ComboBox combo, string text)
         {
             combo.SelectedItem = text;
-            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(combo, new object[] { EventArgs.Empty });
+            Raise(combo, "OnSelectionChangeCommitted", EventArgs.Empty);
         }
 
         [Fact]

@@ -42,6 +42,13 @@ namespace SmartBuy.Tests
             Find<Button>(tab, "bInsert").PerformClick();
         }
 
+        /// <summary>Clicks the row's Delete button.</summary>
+        static void Delete(Control tab, int row)
+        {
+            var grid = Find<DataGridView>(tab, "dtSharingCostItem");
+            Raise(grid, "OnCellContentClick", new DataGridViewCellEventArgs(grid.Columns[Global.TableCostSharingDelete].Index, row));
+        }
+
         static DataTable Grid(Control tab) => (DataTable)Find<DataGridView>(tab, "dtSharingCostItem").DataSource;
 
         [Fact]
@@ -64,13 +71,29 @@ namespace SmartBuy.Tests
 
             events.Raise("OnLoad", new Item { ItemID = "A1" });
             Assert.Equal(2, Grid(tab).Rows.Count);
-            var grid = Find<DataGridView>(tab, "dtSharingCostItem");
-            typeof(DataGridView).GetMethod("OnCellContentClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[Global.TableCostSharingDelete].Index, 0) });
-            Assert.Equal((1, 1), (grid.Rows.Count, Grid(tab).Rows.Count));
+            Delete(tab, 0);
+            Assert.Equal((1, 1), (Find<DataGridView>(tab, "dtSharingCostItem").Rows.Count, Grid(tab).Rows.Count));
             events.Raise("OnSave", new ExtendedPropertyList { ["Data"] = new Item { ItemID = "A1" }, ["IsNew"] = false });
 
             Assert.Single(new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostItem("A1", 0, DateTime.Now, false));
+        }
+
+        [Fact]
+        public void Deleting_the_last_row_of_the_first_item_shown_drops_it_from_the_grid_the_total_and_the_save()
+        {
+            ExtensibilityHelperTests.AddRule("A1", 2, 2, null, 8);
+            var tab = OpenItem("A1");
+            Insert(tab, 1, 1, false, "0,35");
+            Insert(tab, 1, 2, false, "0,5");
+
+            Delete(tab, 2);
+            Insert(tab, 1, 2, false, "0,25");
+            events.Raise("OnSave", new ExtendedPropertyList { ["Data"] = new Item { ItemID = "A1" }, ["IsNew"] = false });
+
+            Assert.Equal(3, Find<DataGridView>(tab, "dtSharingCostItem").Rows.Count);
+            Assert.Equal("Total Cost1,4000 $", Find<Label>(tab, "lbTotalSharingCost").Text);
+            Assert.Equal(new[] { "1/1/0,35", "1/2/0,25", "2/2/" }, new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostItem("A1", 0, DateTime.Now, false)
+                .OrderBy(r => r.SupplierID).ThenBy(r => r.SharingCostTypeID).Select(r => $"{r.SupplierID}/{r.SharingCostTypeID}/{r.SharingCostValue:0.##}"));
         }
 
         [Fact]

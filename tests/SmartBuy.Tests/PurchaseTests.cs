@@ -216,7 +216,7 @@ namespace SmartBuy.Tests
                 if (!form.ControlBox || form.GetType().Name == "MessageBoxForm") { form.Close(); return; }
                 var supplier = Find<ComboBox>(form, "comboBoxSupplier1");
                 supplier.SelectedValue = 2d;
-                typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(supplier, new object[] { new KeyEventArgs(Keys.Return) });
+                Raise(supplier, "OnKeyDown", new KeyEventArgs(Keys.Return));
             });
 
             Assert.Equal(8L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM UX_SD_Buy_SharingCost_Item WHERE SupplierID = 2")));

@@ -41,10 +41,11 @@ namespace SmartBuy.Tests
             documents.Single(d => ((ObjectSelectionWrapper<ComboboxItem>)d.ComboBoxItem).Item.Value.Equals("RCSD")).Checked = true;
             Find<ComboBox>(panel, "comboBoxTransSerial1").SelectedValue = "2";
             Find<CheckBox>(panel, "cbShowSharingCostWindow").Checked = false;
-            var types = ((DataTable)Find<DataGridView>(panel, "dtSharingCostsTypes").DataSource);
-            types.Rows.Add(null, "Transporte", "FRETE", true);
-            types.Rows[1]["Designação"] = "Seguro CIF";
-            types.Rows[0].Delete();
+            var grid = Find<DataGridView>(panel, "dtSharingCostsTypes");
+            Edit(grid, "Designação", 1, "Seguro CIF");
+            Edit(grid, "Designação", 2, "Transporte");
+            Edit(grid, "Artigo", 2, "FRETE");
+            ((DataTable)grid.DataSource).Rows[0].Delete();
             Assert.True(events.Raise("OnValidating", new ExtendedPropertyList()).Success);
             events.Raise("OnSave", new ExtendedPropertyList());
 
@@ -52,7 +53,8 @@ namespace SmartBuy.Tests
             Assert.Equal(new[] { "FC", "RCSD" }, stored.TransDocuments.OrderBy(d => d));
             Assert.Equal(("2", false), (stored.TransSerial, stored.ShowSharingCostWindow));
             Assert.Equal("2", app.Settings.TransSerial);
-            Assert.Equal(new[] { "Seguro CIF", "Transporte" }, new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostType().Select(t => t.desig).OrderBy(d => d));
+            Assert.Equal(new[] { "Seguro CIF/SEGURO", "Transporte/FRETE" }, new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostType().Select(t => $"{t.desig}/{t.ItemID}").OrderBy(d => d));
+            Assert.Equal(new[] { "Seguro CIF", "Transporte", "" }, ((DataTable)grid.DataSource).Rows.Cast<DataRow>().Select(r => r["Designação"].ToString()));
         }
 
         [Fact]

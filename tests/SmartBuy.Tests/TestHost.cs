@@ -53,6 +53,19 @@ namespace SmartBuy.Tests
         /// <summary>The named control inside a window or control.</summary>
         public static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
 
+        /// <summary>Raises a control's event as the control itself does when the user acts (its protected On… method).</summary>
+        public static void Raise(Control control, string method, EventArgs e) =>
+            control.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { e });
+
+        /// <summary>Types a text into a grid cell and ends the edit.</summary>
+        public static void Edit(DataGridView grid, string column, int row, string text)
+        {
+            grid.CurrentCell = grid[column, row];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+
         /// <summary>Collects the host's front-office messages instead of showing them.</summary>
         public static List<string> HostMessages()
         {

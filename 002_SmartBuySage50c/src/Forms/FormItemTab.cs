@@ -24,8 +24,10 @@ namespace SmartBuy.Sage50c.Forms
             this.SmartApp = smartApp;
             InitializeComponent();
             // Mono's grid rebinds, and so loses its configuration, when its window is created:
-            // create it now, before the properties below load and configure the data.
+            // create it now, before the properties below load and configure the data. A table
+            // bound while the grid still adds rows keeps an empty row after a delete under Mono.
             _ = Grid.Handle;
+            Grid.AllowUserToAddRows = false;
             userControlSharingCosts1.IsNewDocument = isNewDocument;
             cbAddSharingCostPrice.Visible = isNewDocument;
             userControlSharingCosts1.Ev_BTN_Save += (sender, e) =>
@@ -62,7 +64,7 @@ namespace SmartBuy.Sage50c.Forms
 
         #endregion
 
-        private Control Grid => userControlSharingCosts1.Controls.Find("dtSharingCostItem", true)[0];
+        private DataGridView Grid => (DataGridView)userControlSharingCosts1.Controls.Find("dtSharingCostItem", true)[0];
 
         public List<UX_SD_Buy_SharingCost_Item> GetData() => userControlSharingCosts1.ConvertData();
 

@@ -31,6 +31,10 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         public UserControlSharingCostsTypes()
         {
             InitializeComponent();
+            dtSharingCostsTypes.CellValueChanged += (sender, e) =>
+            {
+                if (e.RowIndex == DataTable.Rows.Count - 1) DataTable.Rows.Add();
+            };
         }
 
         public void LoadData()
@@ -49,6 +53,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
             new ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostType().ForEach(type => dataTable.Rows.Add(type.id, type.desig, type.ItemID, type.active));
             dataTable.AcceptChanges();
+            // Mono's grid fails on its own new row over a bound table, so the table keeps an empty
+            // last row to type into instead (see the constructor); Save skips it while it is empty.
+            dataTable.Rows.Add();
 
             DataTable = dataTable;
             dtSharingCostsTypes.Columns[ColumnId].ReadOnly = true;
@@ -67,6 +74,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 {
                     if (row.RowState == DataRowState.Added)
                     {
+                        if (string.IsNullOrEmpty(row[ColumnDesig].ToString())) continue;
                         dbContext.UX_SD_Buy_SharingCost_Type.Add(new UX_SD_Buy_SharingCost_Type { desig = row[ColumnDesig].ToString(), ItemID = row[ColumnItemID].ToString(), active = row[ColumnAtive] as bool? ?? true });
                     }
                     else if (row.RowState == DataRowState.Modified || row.RowState == DataRowState.Deleted)
@@ -99,7 +107,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             this.dtSharingCostsTypes = new DataGridView();
             ((System.ComponentModel.ISupportInitialize)(this.dtSharingCostsTypes)).BeginInit();
             this.SuspendLayout();
-            this.dtSharingCostsTypes.AllowUserToAddRows = true;
+            this.dtSharingCostsTypes.AllowUserToAddRows = false;
             this.dtSharingCostsTypes.AllowUserToDeleteRows = true;
             this.dtSharingCostsTypes.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             this.dtSharingCostsTypes.Dock = DockStyle.Fill;
