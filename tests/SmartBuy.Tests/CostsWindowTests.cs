@@ -94,6 +94,29 @@ namespace SmartBuy.Tests
         }
 
         [Fact]
+        public void Stored_observations_are_in_the_editor_and_kept_by_a_save_made_on_the_grid_tab()
+        {
+            const string memo = "<p>Contentor 20' Leixões</p>";
+            Query("INSERT INTO UX_SD_Buy_SharingCost_BuyTransaction_Info_Total (TransDocument, TransSerial, TransDocNumber, Memo, Observations) VALUES ('FC', '1', 1, @memo, '')", ("@memo", memo));
+            string shown = null;
+            OpenWindow(window =>
+            {
+                var editor = Find<HtmlEditor>(window, "htmlEditor1");
+                for (var wait = 0; wait < 100 && editor.HtmlContent == string.Empty; wait++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                shown = editor.HtmlContent;
+                Edit(Find<DataGridView>(window, "dtGridBuyTransactionView"), "ListSharingCost-1-UnitValue", 2, "4");
+                Assert.True(window.Save());
+            });
+
+            Assert.Equal(memo, shown);
+            Assert.Equal(memo, new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostBuyTransactionInfoTotal("FC", "1", 1).Memo);
+        }
+
+        [Fact]
         public void A_double_click_on_a_line_shows_the_shares_of_its_item_in_the_document_once()
         {
             string[] shown = null;

@@ -59,7 +59,7 @@ namespace SmartBuy.Tests
     
 
         [Fact]
-        public void Rows_are_added_from_the_item_search_and_deleted_after_asking()
+        public void Rows_are_added_from_the_item_search_and_the_selected_row_is_deleted_after_asking_also_when_sorted()
         {
             DataTable rows = null;
             WithDialogs(() => new ImportWizardForm(SmartApp, new App(SmartApp)).ShowDialog(), form =>
@@ -69,8 +69,9 @@ namespace SmartBuy.Tests
                     Choose(Find<ComboBox>(wizard, "cbProfile"), "Outro");
                     var grid = Find<DataGridView>(Find<ImportWizardFormPanel1>(wizard, "importWizardFormPanel1"), "dataGridView1");
                     Find<Button>(wizard, "BAdd").PerformClick();
+                    grid.Sort(grid.Columns["Quantity"], System.ComponentModel.ListSortDirection.Ascending);
                     grid.ClearSelection();
-                    grid.Rows[0].Selected = true;
+                    grid.Rows.Cast<DataGridViewRow>().Single(r => Equals("A1", r.Cells["ItemID"].Value)).Selected = true;
                     Find<Button>(wizard, "BDelete").PerformClick();
                     rows = ((DataTable)grid.DataSource).Copy();
                     wizard.Close();

@@ -105,6 +105,19 @@ namespace SmartBuy.Tests
         }
 
         [Fact]
+        public void A_tax_included_purchase_keeps_its_flag_and_its_cost_document_is_posted_without_tax()
+        {
+            Open();
+            Manager.Transaction.TransactionTaxIncluded = true;
+            AddLine("A1", 2, 50);
+
+            Assert.True(Manager.TransactionFinishCompleted(true));
+
+            Assert.True(Manager.Transaction.TransactionTaxIncluded);
+            Assert.Equal(new[] { "FC/True", "RCSD/False" }, Query("SELECT TransDocument, TransactionTaxIncluded FROM BuyTransaction ORDER BY TransDocument").Rows.Cast<DataRow>().Select(r => $"{r[0]}/{Convert.ToBoolean(r[1])}"));
+        }
+
+        [Fact]
         public void A_removed_line_drops_its_shares_and_the_later_lines_move_up()
         {
             Open();

@@ -926,9 +926,7 @@ namespace SmartBuy.Helpers
                     shCost.Description = db.UX_SD_Buy_SharingCost_Type
                                        .FirstOrDefault(fod => fod.id == idColumnCostSharingType)?.desig;
                 }
-                // This clears the tax-included flag on the source transaction, not on the cost
-                // document.
-                transaction.TransactionTaxIncluded = false;
+                sharingCostsDocument.TransactionTaxIncluded = false;
                 // Not rounded here, unlike the update path. A null sum throws.
                 shCost.UnitPrice = (double)fe.SharingCostFinal;
 

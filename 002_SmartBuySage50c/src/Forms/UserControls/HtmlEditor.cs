@@ -10,7 +10,6 @@ namespace SmartBuy.Sage50c.Forms.UserControls
     public class HtmlEditor : UserControl
     {
         private TextBox tbHtml;
-        private bool browserReadyPending;
 
         public event EventHandler OnBrowserReady;
 
@@ -24,6 +23,10 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             }
         }
 
+        /// <summary>
+        /// Ready is raised from the message queue, after the caller has loaded the content, also
+        /// when the editor sits on a tab page that has not been shown yet.
+        /// </summary>
         public void CreateEditor()
         {
             if (tbHtml == null)
@@ -32,19 +35,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 Controls.Add(tbHtml);
             }
 
-            browserReadyPending = true;
-            if (IsHandleCreated) RaiseBrowserReady();
-        }
-
-        protected override void OnHandleCreated(EventArgs e)
-        {
-            base.OnHandleCreated(e);
-            if (browserReadyPending) RaiseBrowserReady();
-        }
-
-        private void RaiseBrowserReady()
-        {
-            browserReadyPending = false;
+            if (!IsHandleCreated) CreateHandle();
             BeginInvoke(new Action(() => OnBrowserReady?.Invoke(this, EventArgs.Empty)));
         }
     }

@@ -321,7 +321,7 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                         wereRowsDeleted = false; continue;
                     }
 
-                    dataTable.Rows[row.Index].Delete();
+                    ((DataRowView)row.DataBoundItem).Row.Delete();
                 }
 
                 //! Accept the changes
