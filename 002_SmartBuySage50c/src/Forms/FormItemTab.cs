@@ -23,6 +23,7 @@ namespace SmartBuy.Sage50c.Forms
         {
             this.SmartApp = smartApp;
             InitializeComponent();
+            Grid = (DataGridView)userControlSharingCosts1.Controls.Find("dtSharingCostItem", true)[0];
             // Mono's grid rebinds, and so loses its configuration, when its window is created:
             // create it now, before the properties below load and configure the data. A table
             // bound while the grid still adds rows keeps an empty row after a delete under Mono.
@@ -64,7 +65,7 @@ namespace SmartBuy.Sage50c.Forms
 
         #endregion
 
-        private DataGridView Grid => (DataGridView)userControlSharingCosts1.Controls.Find("dtSharingCostItem", true)[0];
+        private DataGridView Grid { get; }
 
         public List<UX_SD_Buy_SharingCost_Item> GetData() => userControlSharingCosts1.ConvertData();
 
