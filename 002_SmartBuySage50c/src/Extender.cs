@@ -136,11 +136,11 @@ namespace SmartBuy.Sage50c
         {
             try
             {
-                // App is rebuilt on every call, but an existing system handler is returned
-                // unchanged, so handlers created earlier keep the App they were given.
-                App = new App(SmartApp);
-
+                // An existing system handler is returned unchanged, with the App it was started
+                // with, so handlers created later get that initialized App.
                 if (_systemHandler != null) return _systemHandler;
+
+                App = new App(SmartApp);
 
                 var resultDescription = string.Empty;
 
@@ -185,10 +185,11 @@ namespace SmartBuy.Sage50c
         }
 
         /// <summary>
-        /// Only the customer handler is disposed here.
+        /// Only the customer handler is disposed here; the assembly resolver is unhooked.
         /// </summary>
         public void Dispose()
         {
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
             if(customerHandler != null)
                 customerHandler.Dispose();
         }

@@ -1,5 +1,6 @@
 // Stand-in for SmartFramework.Sage50c.EF: a small change-tracking context over MySqlConnector.
-// One set a table; rows are read once per context; Add, Remove and SaveChanges write
+// One set a table; rows are read once per context (a removed row is still read until
+// SaveChanges, as Entity Framework's queries still find it); Add, Remove and SaveChanges write
 // INSERT/UPDATE/DELETE by key with parameters. Entities carry only the columns the code touches.
 using MySqlConnector;
 using SmartFramework.Sage50c.Extensions.Collections;
@@ -52,14 +53,14 @@ namespace SmartFramework.Sage50c.Extensions.Collections
             return loaded;
         }
 
-        public IEnumerator<T> GetEnumerator() => Loaded().Keys.Where(r => !removed.Contains(r)).Concat(added).ToList().GetEnumerator();
+        public IEnumerator<T> GetEnumerator() => Loaded().Keys.Concat(added).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public T Add(T row) { added.Add(row); return row; }
 
         public T Remove(T row)
         {
-            if (!added.Remove(row)) removed.Add(row);
+            if (!added.Remove(row) && !removed.Contains(row)) removed.Add(row);
             return row;
         }
 

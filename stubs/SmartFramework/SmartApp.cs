@@ -108,7 +108,7 @@ namespace SmartFramework.Sage50c
 
         public T GetLocalSettings<T>(string key, params JsonConverter[] converters) =>
             File.Exists(FileOf(key)) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(FileOf(key)),
-                new JsonSerializerSettings { Converters = converters, ObjectCreationHandling = ObjectCreationHandling.Replace }) : default;
+                new JsonSerializerSettings { Converters = converters }) : default;
 
         public void SetLocalSetttings<T>(T settings) => SetLocalSetttings(typeof(T).Name, settings);
 

@@ -94,6 +94,46 @@ namespace SmartBuy.Tests
         }
 
         [Fact]
+        public void A_cost_edited_in_the_sorted_grid_updates_its_own_line_and_the_totals_follow_the_horizontal_scroll()
+        {
+            DataTable lines = null;
+            int[] firstColumns = null;
+            OpenWindow(window =>
+            {
+                var grid = Find<DataGridView>(window, "dtGridBuyTransactionView");
+                var totals = Find<DataGridView>(window, "dtGridBuyTransactionViewTotals");
+                grid.Sort(grid.Columns[Global.TableQuantity], System.ComponentModel.ListSortDirection.Ascending);
+                Edit(grid, "ListSharingCost-1-Value", 0, "30");
+                lines = ((DataTable)grid.DataSource).Copy();
+                window.Width = 400;
+                Application.DoEvents();
+                grid.FirstDisplayedScrollingColumnIndex = grid.Columns["ListSharingCost-1-Value"].Index;
+                Raise(grid, "OnScroll", new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, grid.HorizontalScrollingOffset, ScrollOrientation.HorizontalScroll));
+                firstColumns = new[] { grid.FirstDisplayedScrollingColumnIndex, totals.FirstDisplayedScrollingColumnIndex };
+            });
+
+            Assert.Equal(30m, lines.Rows.Cast<DataRow>().Max(r => Convert.ToDecimal(r["ListSharingCost-1-Value"])));
+            Assert.All(lines.Rows.Cast<DataRow>(), r => Assert.Equal(Convert.ToDecimal(r["ListSharingCost-1-Value"]) + Convert.ToDecimal(r["ListSharingCost-2-Value"]), Convert.ToDecimal(r[Global.TableTotalOtherCostAmount]), 2));
+            Assert.Equal(firstColumns[0], firstColumns[1]);
+        }
+
+        [Fact]
+        public void A_document_without_shares_is_shown_and_still_lays_out()
+        {
+            ExtensibilityHelperTests.SavePurchase();
+            using (var window = new FormBuyTransactionSharingCost(SmartApp) { Document = "FC-1-1" })
+            {
+                window.Show();
+                Application.DoEvents();
+                window.Width += 200;
+                Application.DoEvents();
+                var grid = Find<TabControl>(window, "tabControl1").TabPages[0].Controls[0];
+
+                Assert.Equal(grid.ClientSize.Width, grid.Controls[0].Width);
+            }
+        }
+
+        [Fact]
         public void Stored_observations_are_in_the_editor_and_kept_by_a_save_made_on_the_grid_tab()
         {
             const string memo = "<p>Contentor 20' Leixões</p>";

@@ -71,6 +71,8 @@ namespace SmartBuy.Tests
             var shares = Shares(transaction);
 
             helper.SaveSharingCosts(transaction, shares);
+            // Rows may also be marked unlinked with empty keys and number -1.
+            Query("UPDATE UX_SD_Buy_SharingCost_BuyTransaction SET TransDocumentSharingCost = '', TransSerialSharingCost = '', TransDocNumberSharingCost = -1");
             var response = helper.CreateSharingCostsDocumentSage(transaction, shares, "RCSD", "1");
 
             Assert.Equal(HttpStatusCode.OK, response.Status);

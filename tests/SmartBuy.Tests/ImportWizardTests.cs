@@ -61,7 +61,7 @@ namespace SmartBuy.Tests
         [Fact]
         public void Rows_are_added_from_the_item_search_and_the_selected_row_is_deleted_after_asking_also_when_sorted()
         {
-            DataTable rows = null;
+            DataTable rows = null, ticked = null;
             WithDialogs(() => new ImportWizardForm(SmartApp, new App(SmartApp)).ShowDialog(), form =>
             {
                 if (form is ImportWizardForm wizard)
@@ -69,6 +69,7 @@ namespace SmartBuy.Tests
                     Choose(Find<ComboBox>(wizard, "cbProfile"), "Outro");
                     var grid = Find<DataGridView>(Find<ImportWizardFormPanel1>(wizard, "importWizardFormPanel1"), "dataGridView1");
                     Find<Button>(wizard, "BAdd").PerformClick();
+                    ticked = Find<ImportWizardFormPanel1>(wizard, "importWizardFormPanel1").DataTable;
                     grid.Sort(grid.Columns["Quantity"], System.ComponentModel.ListSortDirection.Ascending);
                     grid.ClearSelection();
                     grid.Rows.Cast<DataGridViewRow>().Single(r => Equals("A1", r.Cells["ItemID"].Value)).Selected = true;
@@ -85,6 +86,7 @@ namespace SmartBuy.Tests
                 else if (form.GetType().Name == "MessageBoxForm") form.DialogResult = DialogResult.Yes;
             });
 
+            Assert.Contains("SEGURO", ticked.Rows.Cast<DataRow>().Select(r => r["ItemID"]));
             Assert.Equal(new[] { "A2/1/20", "A2/1/20", "SEGURO/1/0" }, rows.Rows.Cast<DataRow>().Select(r => $"{r["ItemID"]}/{r["Quantity"]}/{r["UnitPrice"]}"));
             Assert.Equal("Seguro", rows.Rows[2]["Description"]);
         }

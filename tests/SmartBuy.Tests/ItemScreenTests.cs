@@ -97,6 +97,38 @@ namespace SmartBuy.Tests
         }
 
         [Fact]
+        public void Another_item_takes_its_own_sale_price_and_a_new_item_saved_takes_the_panel()
+        {
+            ExtensibilityHelperTests.AddRule("A1", 1, 1, null, 10);
+            ExtensibilityHelperTests.AddRule("A2", 1, 1, null, 10);
+            var tab = OpenItem("A1");
+            Assert.Equal("Total Cost1,0000 €", Find<Label>(tab, "lbTotalSharingCost").Text);
+
+            events.Raise("OnLoad", new Item { ItemID = "A2" });
+            Assert.Equal("Total Cost2,0000 €", Find<Label>(tab, "lbTotalSharingCost").Text);
+
+            events.Raise("OnNew", new Item());
+            events.Raise("OnSave", new ExtendedPropertyList { ["Data"] = new Item { ItemID = "FRETE" }, ["IsNew"] = true });
+            Assert.Equal("FRETE", tab.ItemID);
+            Insert(tab, 1, 2, false, "3");
+            events.Raise("OnSave", new ExtendedPropertyList { ["Data"] = new Item { ItemID = "FRETE" }, ["IsNew"] = false });
+            Assert.Equal(3m, new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostItem("FRETE", 1, DateTime.Now, false).Single().SharingCostValue);
+        }
+
+        [Fact]
+        public void Amounts_shown_for_a_quantity_are_stored_per_unit()
+        {
+            ExtensibilityHelperTests.AddRule("A1", 1, 1, 5, null);
+            using (var tab = new FormItemTab(SmartApp, true) { SupplierID = 1, CurrentDate = DateTime.Now, Quantity = 3, ItemID = "A1" })
+            {
+                Assert.Equal(15m, tab.GetData().Single().SharingCostValue);
+                tab.SaveForm();
+            }
+
+            Assert.Equal(5m, new Helpers.ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostItem("A1", 1, DateTime.Now, false).Single().SharingCostValue);
+        }
+
+        [Fact]
         public void The_panel_refuses_wrong_rules_with_their_message()
         {
             var messages = HostMessages();

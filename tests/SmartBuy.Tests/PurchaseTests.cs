@@ -163,6 +163,19 @@ namespace SmartBuy.Tests
         }
 
         [Fact]
+        public void Validating_a_deletion_adds_no_missing_shares()
+        {
+            Open();
+            AddLine("A2", 1, 10);
+            Manager.Transaction.Details.Add(new ItemTransactionDetailClass { ItemID = "A1", Quantity = 1, UnitPrice = 10, LineItemID = 2, TotalAmount = 10 });
+            app.Settings.ShowSharingCostWindow = true;
+
+            var titles = WithDialogs(() => Assert.True(Header.Raise("OnValidating", new ExtendedPropertyList { ["Data"] = Manager.Transaction, ["ForDeletion"] = true }).Success));
+
+            Assert.Empty(titles);
+        }
+
+        [Fact]
         public void A_failing_cost_document_post_removes_the_saved_shares()
         {
             var messages = HostMessages();

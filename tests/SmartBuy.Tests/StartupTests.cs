@@ -1,4 +1,5 @@
 using S50cBL22;
+using SmartBuy.Models;
 using SmartBuy.Sage50c;
 using SmartBuy.Sage50c.Handlers;
 using System;
@@ -15,11 +16,14 @@ namespace SmartBuy.Tests
             Reset();
             Query("DELETE FROM Document WHERE TransDocument = 'RCSD'");
             Query("DROP TABLE UX_SD_Buy_SharingCost_Item");
+            SmartApp.Settings.SetLocalSetttings(new SettingsModel { TransSerial = "2" });
             var extender = new Extender();
             var system = new ExtenderSystemEvents();
 
             Assert.IsType<SystemHandler>(extender.SetExtenderSystemEventHandler(system));
             Assert.True(system.Raise("OnStartup").Success);
+            Assert.IsType<SystemHandler>(extender.SetExtenderSystemEventHandler(system));
+            Assert.Equal("2", extender.App.Settings.TransSerial);
             var screens = new[] { "item", "customer", "buytransaction", "buytransactiondetail", "saletransaction", "systeminfo" };
             var attached = Array.ConvertAll(screens, entity => { var events = new ExtenderEvents(); extender.SetExtenderEventHandler(entity, events); return events.HasHandlers; });
 

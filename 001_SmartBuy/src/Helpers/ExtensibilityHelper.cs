@@ -1104,8 +1104,7 @@ namespace SmartBuy.Helpers
         }
 
         /// <summary>
-        /// Deletes at most one row per entry, matched without SharingCostTypeID, so further types
-        /// on the same line stay.
+        /// Deletes the stored row of each entry, matched on its line and cost type.
         /// </summary>
         public void DeleteSharingCosts(List<UX_SD_Buy_SharingCost_BuyTransaction> MyListUXSDBuySharingCostBuyTransactions)
         {
@@ -1113,7 +1112,7 @@ namespace SmartBuy.Helpers
             {
                 MyListUXSDBuySharingCostBuyTransactions.ForEach(fe =>
                 {
-                    var removeUXSDBuySharingCostBuyTransaction = dbContext.UX_SD_Buy_SharingCost_BuyTransaction.Where(w => w.TransSerial == fe.TransSerial && w.TransDocument == fe.TransDocument && w.TransDocNumber == fe.TransDocNumber && w.ItemID == fe.ItemID && w.LineItemID == fe.LineItemID && w.LineItemSubID == fe.LineItemSubID)
+                    var removeUXSDBuySharingCostBuyTransaction = dbContext.UX_SD_Buy_SharingCost_BuyTransaction.Where(w => w.TransSerial == fe.TransSerial && w.TransDocument == fe.TransDocument && w.TransDocNumber == fe.TransDocNumber && w.ItemID == fe.ItemID && w.LineItemID == fe.LineItemID && w.LineItemSubID == fe.LineItemSubID && w.SharingCostTypeID == fe.SharingCostTypeID)
                     .FirstOrDefault();
 
                     if (removeUXSDBuySharingCostBuyTransaction != null)
@@ -1134,7 +1133,7 @@ namespace SmartBuy.Helpers
 
             try
             {
-                var sharingCostDocumentClass = GetUXSDBuySharingCostBuyTransaction(transaction.TransDocument, transaction.TransSerial, (long)transaction.TransDocNumber)?.FirstOrDefault();
+                var sharingCostDocumentClass = GetUXSDBuySharingCostBuyTransaction(transaction.TransDocument, transaction.TransSerial, (long)transaction.TransDocNumber)?.FirstOrDefault(f => !string.IsNullOrEmpty(f.TransDocumentSharingCost) && !string.IsNullOrEmpty(f.TransSerialSharingCost));
 
                 response = CreateSharingCostsDocument(transaction, MyListUXSDBuySharingCostBuyTransactions, sharingCostDocumentClass?.TransDocumentSharingCost ?? transDocument, sharingCostDocumentClass?.TransSerialSharingCost ?? transSerial, sharingCostDocumentClass?.TransDocNumberSharingCost ?? 0);
             }
@@ -1208,11 +1207,11 @@ namespace SmartBuy.Helpers
             }
             catch (Exception ex)
             {
+                result = false;
                 message = $"ExtensibilityHelper.GenerateSharingCostsForMissingItems error. Message: {ex.Message}. InnerException: {(ex.InnerException != null ? ex.InnerException.Message : string.Empty)}. StackTrace: {ex.StackTrace}.";
             }
 
-            // result is always true. A failure shows only in the message, and rules saved before
-            // the error remain.
+            // A failure gives false and the message; rules saved before the error remain.
             return Tuple.Create(result, message);
         }
 

@@ -28,6 +28,10 @@ namespace SmartBuy.Models
 
         public bool ShowSharingCostWindow { get; set; } = true;
 
+        /// <summary>
+        /// A stored list replaces the default one when read, so "RCSD" is not added again.
+        /// </summary>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public List<string> TransDocuments { get; set; } = new List<string>() { "RCSD" };
     }
 }

@@ -83,8 +83,8 @@ namespace SmartBuy.Sage50c.Controllers
                 listType.ForEach(delegate (UX_SD_Buy_SharingCost_Type type)
                 {
                     // Types whose lines sum to zero or less get no slice, so the chart lists only
-                    // types with a positive share.
-                    if (myListToChart.Where(myList => myList.TypeID == type.id).Sum(x => x.Value) > 0)
+                    // types with a positive share; a document with no cost total gets none.
+                    if (myListToChart.Where(myList => myList.TypeID == type.id).Sum(x => x.Value) > 0 && buyTransaction.TotalOtherCostAmount != 0)
                     {
                         myPieChart.Add(new PieChart
                         {

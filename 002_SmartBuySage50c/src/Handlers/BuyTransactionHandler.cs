@@ -456,10 +456,10 @@ namespace SmartBuy.Sage50c.Handlers
                             }
                         }
                     }
-                }
 
-                //add missing sharing costs
-                AddMissingSharingCosts(transaction);
+                    //add missing sharing costs, not when the document is being deleted
+                    AddMissingSharingCosts(transaction);
+                }
             }
             catch (Exception ex)
             {

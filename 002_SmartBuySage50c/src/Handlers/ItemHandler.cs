@@ -53,9 +53,11 @@ namespace SmartBuy.Sage50c.Handlers
             // Nothing is saved when the host supplies no item.
             if (item == null) return;
 
-            // _formTab exists only if initialization found a management console; otherwise this
-            // call fails on null.
-            _formTab.SaveForm();
+            // _formTab exists only if initialization found a management console. A tab that still
+            // shows another item (a new item is saved without a load) is first pointed at the
+            // saved item.
+            if (_formTab != null && _formTab.ItemID != item.ItemID) _formTab.ItemID = item.ItemID;
+            _formTab?.SaveForm();
         }
 
         private void myEvents_OnMenuItem(object Sender, ExtenderEventArgs e)
@@ -79,7 +81,7 @@ namespace SmartBuy.Sage50c.Handlers
             // Tells the tab which item is loaded so it can show and later save that item's data.
             var data = (Item)e.data;
 
-            _formTab.ItemID = data.ItemID;
+            if (_formTab != null) _formTab.ItemID = data.ItemID;
         }
 
         private void myEvents_OnInitialize(object Sender, ExtenderEventArgs e)

@@ -138,9 +138,9 @@ namespace SmartBuy.Sage50c.Forms.Settings
 
             // Seleciona o Doc. default (embora já tenha sido carregado no passo anterior)
             CbTransDoc.SelectedValue = SmartApp.Engine.SystemSettings.QuickSearchDefaults.DefaultTransDocumentID;
-            // If the engine default is not in the filtered list, the first document is chosen.
-            // With an empty list, index 0 throws.
-            if (CbTransDoc.SelectedValue == null)
+            // If the engine default is not in the filtered list, the first document is chosen;
+            // an empty list is left with no choice.
+            if (CbTransDoc.SelectedValue == null && CbTransDoc.Items.Count > 0)
             {
                 CbTransDoc.SelectedIndex = 0;
             }

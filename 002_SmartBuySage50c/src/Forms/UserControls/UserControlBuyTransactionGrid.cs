@@ -320,7 +320,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.EnableResizing;
             // The header is twice the normal height, so PaintGrid can draw the group captions in
             // the top half.
-            dataGridView.ColumnHeadersHeight = dtGridBuyTransactionView.ColumnHeadersHeight * 2;
+            dataGridView.ColumnHeadersHeight = dataGridView.ColumnHeadersHeight * 2;
 
             // Align header text to center 
             dataGridView.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.BottomCenter;
@@ -581,11 +581,15 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 cellRectangle.Width = cellRectangle.Width + cumulativeWidth - 2;
                 cellRectangle.Height = (cellRectangle.Height / 2) - 2;
 
-                e.Graphics.FillRectangle(new SolidBrush(dataGridView.ColumnHeadersDefaultCellStyle.BackColor), cellRectangle);
-                var stringFormat = new StringFormat();
-                stringFormat.Alignment = StringAlignment.Center;
-                stringFormat.LineAlignment = StringAlignment.Center;
-                e.Graphics.DrawString(columnHeaderText, dataGridView.ColumnHeadersDefaultCellStyle.Font, new SolidBrush(dataGridView.ColumnHeadersDefaultCellStyle.ForeColor), cellRectangle, stringFormat);
+                using (var backBrush = new SolidBrush(dataGridView.ColumnHeadersDefaultCellStyle.BackColor))
+                using (var foreBrush = new SolidBrush(dataGridView.ColumnHeadersDefaultCellStyle.ForeColor))
+                using (var stringFormat = new StringFormat())
+                {
+                    e.Graphics.FillRectangle(backBrush, cellRectangle);
+                    stringFormat.Alignment = StringAlignment.Center;
+                    stringFormat.LineAlignment = StringAlignment.Center;
+                    e.Graphics.DrawString(columnHeaderText, dataGridView.ColumnHeadersDefaultCellStyle.Font, foreBrush, cellRectangle, stringFormat);
+                }
                 
             }
         }
@@ -602,9 +606,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
                 if (calculateCosts)
                 {
-                    // The table row and the grid row share the same index. This holds only while
-                    // the grid is not sorted.
-                    CalculateCosts(new List<DataRow> { (DataRow)DataTable.Rows[e.RowIndex] });
+                    // The grid row's own table row, also when the grid is sorted.
+                    CalculateCosts(new List<DataRow> { ((DataRowView)dataGridView.Rows[e.RowIndex].DataBoundItem).Row });
                     dataGridView.InvalidateRow(e.RowIndex);
                 }
 
@@ -625,9 +628,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 // caption.
                 PaintGrid(dataGridView, e, "Documento", 0, 6);
                 var columns_ListSharingCost = ((DataGridView)dataGridView).Columns.Cast<DataGridViewColumn>().Where(w => w.Name.StartsWith(_listSharingCostColumnName));
-                // This throws when there are no cost columns. The catch swallows it, so the cost
-                // captions are simply not drawn.
-                var startPosition = columns_ListSharingCost.FirstOrDefault().Index;
+                // With no cost columns there are no names either, so no cost caption is drawn.
+                var startPosition = columns_ListSharingCost.FirstOrDefault()?.Index ?? 0;
                 var names = ListSharingCost.GroupBy(fe => fe.Item1).Select(group => group.First().Item3).ToArray();
 
                 var tempPosition = startPosition;
@@ -658,9 +660,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         {
             if (e.RowIndex >= 0)
             {
-                // The row index is used directly on the DataTable, which assumes the grid has not
-                // been re-sorted.
-                var rowValues = ((DataTable)dtGridBuyTransactionView.DataSource).Rows[e.RowIndex];
+                // The grid row's own table row, also when the grid is sorted.
+                var rowValues = ((DataRowView)dtGridBuyTransactionView.Rows[e.RowIndex].DataBoundItem).Row;
                 ItemID = rowValues[ColumnItemID].ToString();
                 UnitPriceToSend = Convert.ToDouble(rowValues[ColumnTotalLine]);
                 LineItemID = Convert.ToInt64(rowValues[_columnLineItemID]);
@@ -697,14 +698,14 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             int firstDisplayedRowIndex1 = dtGridBuyTransactionView.FirstDisplayedScrollingRowIndex;
             int firstDisplayedColIndex1 = dtGridBuyTransactionView.FirstDisplayedScrollingColumnIndex;
 
-            if(dtGridBuyTransactionViewTotals.HorizontalScrollingOffset > 0)
+            if(e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
             {
-                dtGridBuyTransactionViewTotals.FirstDisplayedScrollingRowIndex = firstDisplayedRowIndex1;
+                dtGridBuyTransactionViewTotals.FirstDisplayedScrollingColumnIndex = firstDisplayedColIndex1;
             }
 
             if (dtGridBuyTransactionViewTotals.VerticalScrollingOffset > 0)
             {
-                dtGridBuyTransactionViewTotals.FirstDisplayedScrollingColumnIndex = firstDisplayedColIndex1;
+                dtGridBuyTransactionViewTotals.FirstDisplayedScrollingRowIndex = firstDisplayedRowIndex1;
             }
 
             dtGridBuyTransactionViewTotals_Paint(sender, null);
@@ -762,8 +763,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             // a number.
             if (!ListReadOnlyTotalsColumns.Contains(dataGridView.Columns[e.ColumnIndex].Name) && InputValueTotals != input.ToString() && decimal.TryParse(dataGridView[e.ColumnIndex, e.RowIndex].Value.ToString(), out decimal value))
             {
-                // The row index is kept in step with the DataTable enumeration. This assumes the
-                // grid shows the table rows in the same order.
+                // The row index is kept in step with the DataTable enumeration: every line gets the
+                // same percentage, so the order does not matter. A spread value is calculated on
+                // the grid row of its own table row.
                 int refRow = 0;
                 string columnName = dataGridView.Columns[e.ColumnIndex].Name;
                 if (columnName.Contains(_sufixPercentage))
@@ -799,7 +801,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
                         if (columnIndex.HasValue)
                         {
-                            Calculation(dtGridBuyTransactionView, new DataGridViewCellEventArgs(columnIndex.Value, refRow), false, false, true);
+                            Calculation(dtGridBuyTransactionView, new DataGridViewCellEventArgs(columnIndex.Value, ((DataGridView)dtGridBuyTransactionView).Rows.Cast<DataGridViewRow>().First(r => ((DataRowView)r.DataBoundItem).Row == drRow).Index), false, false, true);
                         }
                         refRow++;
                     }

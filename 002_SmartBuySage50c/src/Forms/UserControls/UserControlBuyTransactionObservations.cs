@@ -181,21 +181,26 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
         /// <summary>
         /// The saved HTML is held in HtmlContent and pushed into the editor only after the browser
-        /// reports ready. A one-shot 1 ms timer sets it, and it stops itself on the first tick.
-        /// Each ready event adds another Elapsed handler.
+        /// reports ready. A one-shot 1 ms timer sets it on this control's thread, and it stops
+        /// itself on the first tick. The Elapsed handler is added once, however often the editor
+        /// reports ready.
         /// </summary>
         private void htmlEditor1_OnBrowserReady_1(object sender, EventArgs e)
         {
+            LicenseCheckTimer.SynchronizingObject = this;
             LicenseCheckTimer.Enabled = true;
-            LicenseCheckTimer.Elapsed += (sender2, e2) =>
-            {
-                LicenseCheckTimer.Stop();
-                LicenseCheckTimer.Enabled = false;
-
-                htmlEditor1.HtmlContent = HtmlContent;
-            };
+            LicenseCheckTimer.Elapsed -= LicenseCheckTimer_Elapsed;
+            LicenseCheckTimer.Elapsed += LicenseCheckTimer_Elapsed;
 
             LicenseCheckTimer.Start();
+        }
+
+        private void LicenseCheckTimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            LicenseCheckTimer.Stop();
+            LicenseCheckTimer.Enabled = false;
+
+            htmlEditor1.HtmlContent = HtmlContent;
         }
     }
 }

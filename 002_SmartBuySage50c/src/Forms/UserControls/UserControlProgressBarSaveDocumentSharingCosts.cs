@@ -109,9 +109,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     // Cancellation is checked only between lines; once the save steps start it is
                     // no longer checked.
                     cancellationToken.ThrowIfCancellationRequested();
-                    // The counter is shown against ProgressBarMaximum, so with 5 lines the last
-                    // line reads "5 de 7".
-                    InvokeAction(() => progressBarUserControl1.LabelStatusProcessMessage($"A processar artigo {fe.ItemID} ({currentItem} de {ProgressBarMaximum})."));
+                    // The counter is shown against the number of lines, so with 5 lines the last
+                    // line reads "5 de 5".
+                    InvokeAction(() => progressBarUserControl1.LabelStatusProcessMessage($"A processar artigo {fe.ItemID} ({currentItem} de {listItemTransactionDetail.Count})."));
                     InvokeAction(() =>
                     {
                         // Lines are only calculated when the party ID parses as a number;

@@ -271,8 +271,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
         /// <summary>
         /// Upserts one row per supplier, item and cost type, then deletes stored rows of the
-        /// current item that no longer appear in the shared list. Any failure is only logged, and
-        /// rows already saved stay saved.
+        /// current item that no longer appear in the shared list. A failure is logged and rethrown,
+        /// and rows already saved stay saved.
         /// </summary>
         public void SaveData()
         {
@@ -327,6 +327,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             catch (Exception ex)
             {
                 SmartApp.Logger.Error(ex);
+                throw;
             }
         }
 
@@ -443,10 +444,11 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             {
 
                 // Runs when no price has been supplied; the sale price is taken in the base
-                // currency with both price arguments at 0.
+                // currency with both price arguments at 0, for this item only.
+                double unitPrice = _unitPrice;
                 if (_unitPrice == 0 && !string.IsNullOrEmpty(ItemID))
                 {
-                    _unitPrice = SmartApp.Engine.DSOCache.ItemProvider.GetItemSalePrice(ItemID, 0, 0, SmartApp.Engine.SystemSettings.BaseCurrency).UnitPrice;
+                    unitPrice = SmartApp.Engine.DSOCache.ItemProvider.GetItemSalePrice(ItemID, 0, 0, SmartApp.Engine.SystemSettings.BaseCurrency).UnitPrice;
                 }
 
 
@@ -460,7 +462,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     if ((line.SharingCostValue ?? 0) > 0)
                         totalAmount += Convert.ToDouble(line.SharingCostValue);
                     else
-                        totalAmount += Convert.ToDouble(line.SharingCostPercentage) / 100 * _unitPrice;
+                        totalAmount += Convert.ToDouble(line.SharingCostPercentage) / 100 * unitPrice;
                 });
             }
             // The backslash makes the symbol a literal in the format string. A zero or negative
@@ -629,7 +631,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
         /// <summary>
         /// Syncs the shared list with the grid rows of the current item: grid rows missing from the
-        /// list are added, and list entries missing from the grid are removed.
+        /// list are added, with the shown line amount back per unit, and list entries missing from
+        /// the grid are removed.
         /// </summary>
         private void ValidateLines()
         {
@@ -640,6 +643,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 .ToList()
                 .ForEach(row =>
                 {
+                    row.SharingCostValue /= Convert.ToDecimal(Quantity);
                     MySharingCostItemList.Add(row);
                 });
 
@@ -780,13 +784,14 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     var existingStartDate = DateTime.ParseExact((dtpDateStart.Value.ToString("yyyy-MM-dd")), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture); ;
                     var existingEndDate = DateTime.ParseExact(dtpDateEnd.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
 
-                    // Detects an overlap only when a new end point falls inside the existing
-                    // period. A new range that fully contains the old one, such as 1–31 against
-                    // 10–20, passes.
+                    // Detects an overlap when a new end point falls inside the existing period, or
+                    // when the new range fully contains the old one, such as 1–31 against 10–20.
                     if ((existingStartDate >= currentStartDate
                         && existingStartDate <= currentEndDate)
                         || (existingEndDate >= currentStartDate
-                        && existingEndDate <= currentEndDate))
+                        && existingEndDate <= currentEndDate)
+                        || (existingStartDate <= currentStartDate
+                        && existingEndDate >= currentEndDate))
                     {
                         SmartApp.Engine.CoreGlobalSettings.MsgBoxFrontOffice(Global.ErrorDatesIntercept, VBA.VbMsgBoxStyle.vbExclamation, Extender.MsgTitle);
                         valid = false;
@@ -844,9 +849,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 string currency = dgv.Rows[e.RowIndex].Cells[ColumnSupplierCurrencySymbol].Value.ToString();
                 decimal valueToParse;
 
-                // Strips the currency symbol shown by CellFormatting and uses a comma as the
-                // decimal separator before parsing.
-                if (!decimal.TryParse(e.Value.ToString().Replace(".", ",").Replace(currency, string.Empty), out valueToParse))
+                // Strips the currency symbol shown by CellFormatting and the percent sign, and uses
+                // a comma as the decimal separator before parsing.
+                if (!decimal.TryParse(e.Value.ToString().Replace(".", ",").Replace(currency, string.Empty).Replace("%", string.Empty), out valueToParse))
                 {
                     e.ParsingApplied = false;
                     SmartApp.Engine.CoreGlobalSettings.MsgBoxFrontOffice(Global.ErrorInvalidNumber, VBA.VbMsgBoxStyle.vbExclamation, Extender.MsgTitle);

@@ -282,6 +282,8 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                 sourceTable.Rows.Add(newRow);
                 // After AcceptChanges the added row counts as Unchanged rather than Added.
                 sourceTable.AcceptChanges();
+                // Ticked like the loaded rows, so the added product is imported.
+                dataGridView1.Rows.Cast<DataGridViewRow>().First(r => (r.DataBoundItem as DataRowView)?.Row == newRow).Cells[_SelectRow].Value = true;
 
                 //! Scroll to new row
                 dataGridView1.FirstDisplayedScrollingRowIndex = dataGridView1.Rows.Count - 1;
@@ -329,6 +331,10 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                 {
                     dataTable.AcceptChanges();
                 }
+
+                // The grid's own deletion event does not fire here, so the readiness is checked
+                // the same way.
+                DataGridView1_UserDeletedRow(dataGridView1, null);
             }
         }
         /// <summary>
