@@ -97,7 +97,7 @@ namespace SmartBuy.Tests
         public void A_cost_edited_in_the_sorted_grid_updates_its_own_line_and_the_totals_follow_the_horizontal_scroll()
         {
             DataTable lines = null;
-            int[] firstColumns = null;
+            int[] offsets = null;
             OpenWindow(window =>
             {
                 var grid = Find<DataGridView>(window, "dtGridBuyTransactionView");
@@ -107,14 +107,14 @@ namespace SmartBuy.Tests
                 lines = ((DataTable)grid.DataSource).Copy();
                 window.Width = 400;
                 Application.DoEvents();
-                grid.FirstDisplayedScrollingColumnIndex = grid.Columns["ListSharingCost-1-Value"].Index;
-                Raise(grid, "OnScroll", new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, grid.HorizontalScrollingOffset, ScrollOrientation.HorizontalScroll));
-                firstColumns = new[] { grid.FirstDisplayedScrollingColumnIndex, totals.FirstDisplayedScrollingColumnIndex };
+                grid.HorizontalScrollingOffset = 74;
+                Raise(grid, "OnScroll", new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, 74, ScrollOrientation.HorizontalScroll));
+                offsets = new[] { grid.HorizontalScrollingOffset, totals.HorizontalScrollingOffset };
             });
 
             Assert.Equal(30m, lines.Rows.Cast<DataRow>().Max(r => Convert.ToDecimal(r["ListSharingCost-1-Value"])));
             Assert.All(lines.Rows.Cast<DataRow>(), r => Assert.Equal(Convert.ToDecimal(r["ListSharingCost-1-Value"]) + Convert.ToDecimal(r["ListSharingCost-2-Value"]), Convert.ToDecimal(r[Global.TableTotalOtherCostAmount]), 2));
-            Assert.Equal(firstColumns[0], firstColumns[1]);
+            Assert.Equal(new[] { 74, 74 }, offsets);
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace SmartBuy.Tests
                 else if (form.GetType().Name == "MessageBoxForm") form.DialogResult = DialogResult.Yes;
             });
 
-            Assert.Contains("SEGURO", ticked.Rows.Cast<DataRow>().Select(r => r["ItemID"]));
+            Assert.Equal(new[] { "A1", "A2", "A2", "SEGURO" }, ticked.Rows.Cast<DataRow>().Select(r => r["ItemID"]));
             Assert.Equal(new[] { "A2/1/20", "A2/1/20", "SEGURO/1/0" }, rows.Rows.Cast<DataRow>().Select(r => $"{r["ItemID"]}/{r["Quantity"]}/{r["UnitPrice"]}"));
             Assert.Equal("Seguro", rows.Rows[2]["Description"]);
         }

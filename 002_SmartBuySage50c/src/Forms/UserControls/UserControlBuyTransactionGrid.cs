@@ -700,7 +700,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
             if(e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
             {
-                dtGridBuyTransactionViewTotals.FirstDisplayedScrollingColumnIndex = firstDisplayedColIndex1;
+                // The offset in pixels, so the totals line up also inside a column.
+                dtGridBuyTransactionViewTotals.HorizontalScrollingOffset = dtGridBuyTransactionView.HorizontalScrollingOffset;
             }
 
             if (dtGridBuyTransactionViewTotals.VerticalScrollingOffset > 0)

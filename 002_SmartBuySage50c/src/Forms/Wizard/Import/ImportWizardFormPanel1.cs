@@ -279,11 +279,15 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
 
                 ApplyDefaultValuesToRow(newRow, newDataRow.ItemID);
 
+                var tickedRows = dataGridView1.Rows.Cast<DataGridViewRow>().Where(r => Convert.ToBoolean(r.Cells[_SelectRow].Value)).Select(r => (r.DataBoundItem as DataRowView)?.Row).ToList();
+                tickedRows.Add(newRow);
                 sourceTable.Rows.Add(newRow);
                 // After AcceptChanges the added row counts as Unchanged rather than Added.
                 sourceTable.AcceptChanges();
-                // Ticked like the loaded rows, so the added product is imported.
-                dataGridView1.Rows.Cast<DataGridViewRow>().First(r => (r.DataBoundItem as DataRowView)?.Row == newRow).Cells[_SelectRow].Value = true;
+                // AcceptChanges resets the grid, which clears the tick-box column: the rows ticked
+                // before are ticked again, and the added product is ticked like the loaded rows.
+                foreach (DataGridViewRow row in dataGridView1.Rows)
+                    if (tickedRows.Contains((row.DataBoundItem as DataRowView)?.Row)) row.Cells[_SelectRow].Value = true;
 
                 //! Scroll to new row
                 dataGridView1.FirstDisplayedScrollingRowIndex = dataGridView1.Rows.Count - 1;
