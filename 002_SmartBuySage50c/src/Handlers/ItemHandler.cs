@@ -53,11 +53,13 @@ namespace SmartBuy.Sage50c.Handlers
             // Nothing is saved when the host supplies no item.
             if (item == null) return;
 
-            // _formTab exists only if initialization found a management console. A tab that still
-            // shows another item (a new item is saved without a load) is first pointed at the
-            // saved item.
-            if (_formTab != null && _formTab.ItemID != item.ItemID) _formTab.ItemID = item.ItemID;
-            _formTab?.SaveForm();
+            // _formTab exists only if initialization found a management console.
+            if (_formTab == null) return;
+
+            // A tab that still shows another item (a new item is saved without a load) is first
+            // pointed at the saved item.
+            if (_formTab.ItemID != item.ItemID) _formTab.ItemID = item.ItemID;
+            _formTab.SaveForm();
         }
 
         private void myEvents_OnMenuItem(object Sender, ExtenderEventArgs e)

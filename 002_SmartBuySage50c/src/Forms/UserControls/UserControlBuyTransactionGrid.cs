@@ -696,7 +696,6 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         private void dtGridBuyTransactionView_Scroll(object sender, ScrollEventArgs e)
         {
             int firstDisplayedRowIndex1 = dtGridBuyTransactionView.FirstDisplayedScrollingRowIndex;
-            int firstDisplayedColIndex1 = dtGridBuyTransactionView.FirstDisplayedScrollingColumnIndex;
 
             if(e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
             {
