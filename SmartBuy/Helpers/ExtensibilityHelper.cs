@@ -30,7 +30,7 @@ namespace SmartBuy.Helpers
     /// </summary>
     public class ExtensibilityHelper
     {
-        public const string _dateFormart = "yyyy-MM-dd";
+        public const string _dateFormat = "yyyy-MM-dd";
         /// <summary>
         /// Static, so one list is shared by every ExtensibilityHelper instance in the process.
         /// </summary>
@@ -994,7 +994,7 @@ namespace SmartBuy.Helpers
                 SmartApp.Logger.Info("Updating UX_SD_Buy_SharingCost_BuyTransaction document destination...");
                 // Unlike the update path, this overwrites the link on every share row of the
                 // source document.
-                UpdadteUX_SD_Buy_SharingCost_BuyTransactionDocumentDestination(transaction.TransDocument, transaction.TransSerial, transaction.TransDocNumber, objectsharingCostsDocumentCreated.TransDocument, objectsharingCostsDocumentCreated.TransSerial, objectsharingCostsDocumentCreated.TransDocNumber);
+                UpdateUX_SD_Buy_SharingCost_BuyTransactionDocumentDestination(transaction.TransDocument, transaction.TransSerial, transaction.TransDocNumber, objectsharingCostsDocumentCreated.TransDocument, objectsharingCostsDocumentCreated.TransSerial, objectsharingCostsDocumentCreated.TransDocNumber);
             }
             else
             {
@@ -1085,7 +1085,7 @@ namespace SmartBuy.Helpers
             return Tuple.Create(uX_SD_Buy_SharingCost.TransDocumentSharingCost, uX_SD_Buy_SharingCost.TransSerialSharingCost, uX_SD_Buy_SharingCost.TransDocNumberSharingCost);
         }
 
-        private void UpdadteUX_SD_Buy_SharingCost_BuyTransactionDocumentDestination(string transDocument, string transSerial, double transDocNumber, string transDocumentSharingCost, string transSerialSharingCost, double transDocNumberSharingCost)
+        private void UpdateUX_SD_Buy_SharingCost_BuyTransactionDocumentDestination(string transDocument, string transSerial, double transDocNumber, string transDocumentSharingCost, string transSerialSharingCost, double transDocNumberSharingCost)
         {
             using (var dbContext = new DatabaseConnection(SmartApp._connectionString))
             {

@@ -58,7 +58,7 @@ namespace SmartBuy.Tests
                 Find<DataGridView>(window, "dtGridBuyTransactionViewTotals").Columns.Cast<DataGridViewColumn>().ToList();
                 lines = ((DataTable)grid.DataSource).Copy();
                 totals = ((DataTable)Find<DataGridView>(window, "dtGridBuyTransactionViewTotals").DataSource).Copy();
-                pie = Find<Chart>(window, "chartPercetange").Series[0].Points.Select(p => p.Value).ToArray();
+                pie = Find<Chart>(window, "chartPercentage").Series[0].Points.Select(p => p.Value).ToArray();
                 types = ((DataTable)Find<DataGridView>(window, "dtGridBuyTransactionViewTypes").DataSource).Rows.Cast<DataRow>().Select(r => r["Tipo"].ToString()).ToArray();
                 grid["Memo", 1].Value = "frete urgente";
                 Find<HtmlEditor>(window, "htmlEditor1").HtmlContent = "<p>Contentor 40'</p>";

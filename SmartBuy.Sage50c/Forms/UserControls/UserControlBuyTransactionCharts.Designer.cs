@@ -31,40 +31,40 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             System.Windows.Forms.DataVisualization.Charting.ChartArea chartArea1 = new System.Windows.Forms.DataVisualization.Charting.ChartArea();
             System.Windows.Forms.DataVisualization.Charting.Legend legend1 = new System.Windows.Forms.DataVisualization.Charting.Legend();
             System.Windows.Forms.DataVisualization.Charting.Series series1 = new System.Windows.Forms.DataVisualization.Charting.Series();
-            this.chartPercetange = new System.Windows.Forms.DataVisualization.Charting.Chart();
-            ((System.ComponentModel.ISupportInitialize)(this.chartPercetange)).BeginInit();
+            this.chartPercentage = new System.Windows.Forms.DataVisualization.Charting.Chart();
+            ((System.ComponentModel.ISupportInitialize)(this.chartPercentage)).BeginInit();
             this.SuspendLayout();
             // 
-            // chartPercetange
+            // chartPercentage
             // 
             chartArea1.Name = "ChartArea1";
-            this.chartPercetange.ChartAreas.Add(chartArea1);
-            this.chartPercetange.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.chartPercentage.ChartAreas.Add(chartArea1);
+            this.chartPercentage.Dock = System.Windows.Forms.DockStyle.Fill;
             legend1.Name = "Legend1";
-            this.chartPercetange.Legends.Add(legend1);
-            this.chartPercetange.Location = new System.Drawing.Point(0, 0);
-            this.chartPercetange.Name = "chartPercetange";
+            this.chartPercentage.Legends.Add(legend1);
+            this.chartPercentage.Location = new System.Drawing.Point(0, 0);
+            this.chartPercentage.Name = "chartPercentage";
             series1.ChartArea = "ChartArea1";
             series1.Legend = "Legend1";
             series1.Name = "Series1";
-            this.chartPercetange.Series.Add(series1);
-            this.chartPercetange.Size = new System.Drawing.Size(1038, 400);
-            this.chartPercetange.TabIndex = 0;
-            this.chartPercetange.Text = "chart1";
+            this.chartPercentage.Series.Add(series1);
+            this.chartPercentage.Size = new System.Drawing.Size(1038, 400);
+            this.chartPercentage.TabIndex = 0;
+            this.chartPercentage.Text = "chart1";
             // 
             // UserControlBuyTransactionCharts
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.Controls.Add(this.chartPercetange);
+            this.Controls.Add(this.chartPercentage);
             this.Name = "UserControlBuyTransactionCharts";
             this.Size = new System.Drawing.Size(1038, 400);
-            ((System.ComponentModel.ISupportInitialize)(this.chartPercetange)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.chartPercentage)).EndInit();
             this.ResumeLayout(false);
 
         }
 
-        private System.Windows.Forms.DataVisualization.Charting.Chart chartPercetange;
+        private System.Windows.Forms.DataVisualization.Charting.Chart chartPercentage;
 
         #endregion Component Designer generated code
     }

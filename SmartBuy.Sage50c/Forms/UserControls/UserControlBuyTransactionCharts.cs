@@ -5,7 +5,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 {
     public partial class UserControlBuyTransactionCharts : UserControl
     {
-        private string _documet;
+        private string _document;
 
         public UserControlBuyTransactionCharts()
         {
@@ -24,7 +24,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// Setting the document redraws the chart at once, using series, legend and area index 0.
         /// SmartApp should be set before this.
         /// </summary>
-        public string Document { get => _documet; set { _documet = value; CreatePieChart(0); } }
+        public string Document { get => _document; set { _document = value; CreatePieChart(0); } }
 
         #endregion Properties
 
@@ -35,16 +35,16 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// </summary>
         public void CreatePieChart(int chartID)
         {
-            chartPercetange.Series[chartID].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Pie;
-            chartPercetange.Series[chartID].XValueMember = "Legend";
-            chartPercetange.Series[chartID].YValueMembers = "Value";
-            chartPercetange.Series[chartID].IsValueShownAsLabel = true;
-            chartPercetange.Legends[chartID].Enabled = true;
-            chartPercetange.ChartAreas[chartID].Area3DStyle.Enable3D = false;
+            chartPercentage.Series[chartID].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Pie;
+            chartPercentage.Series[chartID].XValueMember = "Legend";
+            chartPercentage.Series[chartID].YValueMembers = "Value";
+            chartPercentage.Series[chartID].IsValueShownAsLabel = true;
+            chartPercentage.Legends[chartID].Enabled = true;
+            chartPercentage.ChartAreas[chartID].Area3DStyle.Enable3D = false;
 
             var loadChartsController = new LoadChartsController(SmartApp) { Document = this.Document };
-            chartPercetange.DataSource = loadChartsController.LoadDocumentInfoPieChart();
-            chartPercetange.DataBind();
+            chartPercentage.DataSource = loadChartsController.LoadDocumentInfoPieChart();
+            chartPercentage.DataBind();
         }
     }
 }

@@ -110,9 +110,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// </summary>
         private string ColumnTotalUnitOtherCostAmount { get; } = Localization.Global.TableTotalUnitOtherCostAmount;
         /// <summary>
-        /// TABLE - [ColumnPercetange]
+        /// TABLE - [ColumnPercentage]
         /// </summary>
-        private string ColumnPercetange { get; } = Localization.Global.TableCostSharingPercentage;
+        private string ColumnPercentage { get; } = Localization.Global.TableCostSharingPercentage;
         /// <summary>
         /// TABLE - [ColumnTotals]
         /// </summary>
@@ -304,7 +304,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             dt.Columns.Add(ColumnTotalOtherCostAmount, typeof(double));
             dt.Columns.Add(ColumnTotalLineOtherCostAmount, typeof(double));
             dt.Columns.Add(ColumnTotalUnitOtherCostAmount, typeof(double));
-            dt.Columns.Add(ColumnPercetange, typeof(double));
+            dt.Columns.Add(ColumnPercentage, typeof(double));
             dt.Columns.Add(_columnLineItemID, typeof(Int64));
             dt.Columns.Add(ColumnMemo, typeof(string));
             dt.Columns.Add(_columnLineItemSubID, typeof(string));
@@ -435,7 +435,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     dr[ColumnTotalOtherCostAmount] = 0;
                     dr[ColumnTotalLineOtherCostAmount] = 0;
                     dr[ColumnTotalUnitOtherCostAmount] = 0;
-                    dr[ColumnPercetange] = 0;
+                    dr[ColumnPercentage] = 0;
                     dr[_columnLineItemID] = line.LineItemID;
                     dr[_columnLineItemSubID] = line.LineItemSubID;
                     DataTable.Rows.Add(dr);
@@ -475,7 +475,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
             // Cells that do not parse are left untouched. A line total or quantity of zero makes
             // the decimal divisions below throw.
-            if (decimal.TryParse(dataGridViewCell.Value.ToString(), out decimal value) && decimal.TryParse(totalLine.Value.ToString(), out decimal total) && decimal.TryParse(qty.Value.ToString(), out decimal qtdQty))
+            if (decimal.TryParse(dataGridViewCell.Value.ToString(), out decimal value) && decimal.TryParse(totalLine.Value.ToString(), out decimal total) && decimal.TryParse(qty.Value.ToString(), out decimal quantity))
             {
                 decimal round;
                 string columnsName = dataGridViewCell.OwningColumn.Name.Replace(finalString, string.Empty);
@@ -483,7 +483,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 {
                     round = Math.Round(((value * total) / 100), 2, MidpointRounding.AwayFromZero);
                     ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixValue, rowIndex].Value = round;
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixUnitValue, rowIndex].Value = (round / qtdQty);
+                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
                 }
                 // "-UnitValue" does not contain "-Value", so only one of the three branches runs
                 // for a given column.
@@ -491,11 +491,11 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 {
                     round = Math.Round(value, 2, MidpointRounding.AwayFromZero);
                     ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixUnitValue, rowIndex].Value = (round / qtdQty);
+                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
                 }
                 if (dataGridViewCell.OwningColumn.Name.Contains(_sufixUnitValue) && (value != 0 || forceValue))
                 {
-                    round = Math.Round((value * qtdQty), 2, MidpointRounding.AwayFromZero);
+                    round = Math.Round((value * quantity), 2, MidpointRounding.AwayFromZero);
                     ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixValue, rowIndex].Value = round;
                     ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
                 }                
@@ -510,13 +510,13 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 decimal totalTypesPercentagePerRow = 0;
 
                 ListSharingCostType.ForEach(feType => {
-                    if (decimal.TryParse(drValue[feType.Item2].ToString(), out decimal everage))
+                    if (decimal.TryParse(drValue[feType.Item2].ToString(), out decimal typeValue))
                     {
-                        totalTypesPerRow += everage;
+                        totalTypesPerRow += typeValue;
                     }
-                    if (decimal.TryParse(drValue[feType.Item4].ToString(), out decimal everagePercentage))
+                    if (decimal.TryParse(drValue[feType.Item4].ToString(), out decimal typePercentage))
                     {
-                        totalTypesPercentagePerRow += everagePercentage;
+                        totalTypesPercentagePerRow += typePercentage;
                     }
                 });
 
@@ -526,7 +526,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 drValue[ColumnTotalLineOtherCostAmount] = Convert.ToDecimal(drValue[ColumnTotalLine]) + totalTypesPerRow;
                 // Quantity must be nonzero here.
                 drValue[ColumnTotalUnitOtherCostAmount] = Convert.ToDecimal(drValue[ColumnTotalLineOtherCostAmount]) / Convert.ToDecimal(drValue[ColumnQuantity]);
-                drValue[ColumnPercetange] = totalTypesPercentagePerRow;
+                drValue[ColumnPercentage] = totalTypesPercentagePerRow;
             });
         }
 
@@ -551,7 +551,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             drTotal[ColumnTotalOtherCostAmount] = listDataRows.Sum(s => Convert.ToDouble(s[ColumnTotalOtherCostAmount]));
             drTotal[ColumnTotalLineOtherCostAmount] = listDataRows.Sum(s => Convert.ToDouble(s[ColumnTotalLineOtherCostAmount]));
             // This is a double division, so with no lines it gives NaN instead of throwing.
-            drTotal[ColumnPercetange] = (listDataRows.Sum(s => Convert.ToDouble(s[ColumnPercetange])) / listDataRows.Count);
+            drTotal[ColumnPercentage] = (listDataRows.Sum(s => Convert.ToDouble(s[ColumnPercentage])) / listDataRows.Count);
             if (DataTableTotals.Rows.Count == 0)
             {
                 DataTableTotals.Rows.Add(drTotal);
@@ -695,7 +695,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
         private void dtGridBuyTransactionView_Scroll(object sender, ScrollEventArgs e)
         {
-            int firstDisplayedRowIndex1 = dtGridBuyTransactionView.FirstDisplayedScrollingRowIndex;
+            int firstDisplayedRowIndex = dtGridBuyTransactionView.FirstDisplayedScrollingRowIndex;
 
             if(e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
             {
@@ -705,7 +705,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
             if (dtGridBuyTransactionViewTotals.VerticalScrollingOffset > 0)
             {
-                dtGridBuyTransactionViewTotals.FirstDisplayedScrollingRowIndex = firstDisplayedRowIndex1;
+                dtGridBuyTransactionViewTotals.FirstDisplayedScrollingRowIndex = firstDisplayedRowIndex;
             }
 
             dtGridBuyTransactionViewTotals_Paint(sender, null);

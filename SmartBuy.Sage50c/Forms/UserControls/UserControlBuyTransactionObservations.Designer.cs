@@ -45,7 +45,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             this.htmlEditor1.Name = "htmlEditor1";
             this.htmlEditor1.Size = new System.Drawing.Size(852, 343);
             this.htmlEditor1.TabIndex = 0;
-            this.htmlEditor1.OnBrowserReady += new System.EventHandler(this.htmlEditor1_OnBrowserReady_1);
+            this.htmlEditor1.OnBrowserReady += new System.EventHandler(this.htmlEditor1_OnBrowserReady);
             // 
             // groupBox1
             // 
@@ -97,7 +97,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
         }
 
-        private System.Windows.Forms.DataVisualization.Charting.Chart chartPercetange;
+        private System.Windows.Forms.DataVisualization.Charting.Chart chartPercentage;
         private HtmlEditor htmlEditor1;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.GroupBox groupBox2;

@@ -185,7 +185,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// itself on the first tick. The Elapsed handler is added once, however often the editor
         /// reports ready.
         /// </summary>
-        private void htmlEditor1_OnBrowserReady_1(object sender, EventArgs e)
+        private void htmlEditor1_OnBrowserReady(object sender, EventArgs e)
         {
             LicenseCheckTimer.SynchronizingObject = this;
             LicenseCheckTimer.Enabled = true;

@@ -760,8 +760,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             }
 
             else if (valid && !string.IsNullOrEmpty(txSharingCostValueOrPercentage.Text)
-                && double.TryParse(txSharingCostValueOrPercentage.Text.Replace(".", ","), out double resultt)
-                && resultt <= 0)
+                && double.TryParse(txSharingCostValueOrPercentage.Text.Replace(".", ","), out double value)
+                && value <= 0)
             {
                 valid = false;
                 SmartApp.Engine.CoreGlobalSettings.MsgBoxFrontOffice((int)selectedValueOrPercentage.Value == 1 ? Global.ErrorPercentageValueCannotBeLessTo0 : Global.ErrorValueValueCannotBeLessTo0, VBA.VbMsgBoxStyle.vbExclamation, Extender.MsgTitle);

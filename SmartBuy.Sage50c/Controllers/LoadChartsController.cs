@@ -62,12 +62,12 @@ namespace SmartBuy.Sage50c.Controllers
                         {
                             TypeID = line.SharingCostTypeID,
                             Type = listType.Where(type => type.id == line.SharingCostTypeID).FirstOrDefault()?.desig,
-                            IsPercetange = line.SharingCostPercentage.HasValue,
+                            IsPercentage = line.SharingCostPercentage.HasValue,
                             Value = 0,
                             UnitPrice = buyTransaction.TransactionTaxIncluded ? detail.TotalTaxIncludedAmount : detail.TotalAmount,
                         };
 
-                        if (myList.IsPercetange == false)
+                        if (myList.IsPercentage == false)
                         {
                             myList.Value = Convert.ToDouble(line.SharingCostValue);
                         }
@@ -116,7 +116,7 @@ namespace SmartBuy.Sage50c.Controllers
     {
         public int TypeID { get; set; }
         public string Type { get; set; }
-        public bool IsPercetange { get; set; }
+        public bool IsPercentage { get; set; }
         public double UnitPrice { get; set; }
         public double Value { get; set; }
     }
