@@ -58,7 +58,7 @@ namespace SmartBuy.Sage50c.Controllers
                     // no slice.
                     if (detail != null)
                     {
-                        var myList = new ListToChart
+                        var lineToChart = new ListToChart
                         {
                             TypeID = line.SharingCostTypeID,
                             Type = listType.Where(type => type.id == line.SharingCostTypeID).FirstOrDefault()?.desig,
@@ -67,29 +67,29 @@ namespace SmartBuy.Sage50c.Controllers
                             UnitPrice = buyTransaction.TransactionTaxIncluded ? detail.TotalTaxIncludedAmount : detail.TotalAmount,
                         };
 
-                        if (myList.IsPercentage == false)
+                        if (lineToChart.IsPercentage == false)
                         {
-                            myList.Value = Convert.ToDouble(line.SharingCostValue);
+                            lineToChart.Value = Convert.ToDouble(line.SharingCostValue);
                         }
                         else
                         {
                             // A percentage line is turned into an amount of the line total, e.g.
                             // 10 percent of 250.00 gives 25.00.
-                            myList.Value = (Convert.ToDouble(line.SharingCostPercentage) / 100) * myList.UnitPrice;
+                            lineToChart.Value = (Convert.ToDouble(line.SharingCostPercentage) / 100) * lineToChart.UnitPrice;
                         }
-                        myListToChart.Add(myList);
+                        myListToChart.Add(lineToChart);
                     }
                 });
                 listType.ForEach(delegate (UX_SD_Buy_SharingCost_Type type)
                 {
                     // Types whose lines sum to zero or less get no slice, so the chart lists only
                     // types with a positive share; a document with no cost total gets none.
-                    if (myListToChart.Where(myList => myList.TypeID == type.id).Sum(x => x.Value) > 0 && buyTransaction.TotalOtherCostAmount != 0)
+                    if (myListToChart.Where(lineToChart => lineToChart.TypeID == type.id).Sum(x => x.Value) > 0 && buyTransaction.TotalOtherCostAmount != 0)
                     {
                         myPieChart.Add(new PieChart
                         {
                             Legend = type.desig,
-                            Value = Math.Round(myListToChart.Where(myList => myList.TypeID == type.id).Sum(x => x.Value) * 100 / buyTransaction.TotalOtherCostAmount, 2)
+                            Value = Math.Round(myListToChart.Where(lineToChart => lineToChart.TypeID == type.id).Sum(x => x.Value) * 100 / buyTransaction.TotalOtherCostAmount, 2)
                         });
                     }
                 });

@@ -382,9 +382,9 @@ namespace SmartBuy.Sage50c.Handlers
 
             if (!silent)
             {
-                DialogResult n = MessageBox.Show(Global.InfoNoDataDocumentPartitionCostCreateNew, Extender.MsgTitle, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+                DialogResult answer = MessageBox.Show(Global.InfoNoDataDocumentPartitionCostCreateNew, Extender.MsgTitle, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 
-                if (n != DialogResult.Yes)
+                if (answer != DialogResult.Yes)
                 {
                     return false;
                 }

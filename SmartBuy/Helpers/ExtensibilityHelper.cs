@@ -1282,15 +1282,15 @@ namespace SmartBuy.Helpers
 
         public Models.ProfileContainer ReadProfilesDataBase()
         {
-            SmartBuy.Models.ProfileContainer myLS = new SmartBuy.Models.ProfileContainer();
+            SmartBuy.Models.ProfileContainer profileContainer = new SmartBuy.Models.ProfileContainer();
             // Never returns null: with no stored settings the container is empty.
-            SmartBuy.Models.ProfileContainer li = SmartApp.Settings.GetLocalSettings<SmartBuy.Models.ProfileContainer>("SmartBUYDocAssistant", new SmartBuy.Models.ProviderSettingsConverter());
-            if (li != null)
+            SmartBuy.Models.ProfileContainer storedContainer = SmartApp.Settings.GetLocalSettings<SmartBuy.Models.ProfileContainer>("SmartBUYDocAssistant", new SmartBuy.Models.ProviderSettingsConverter());
+            if (storedContainer != null)
             {
-                myLS.Profiles.AddRange(li?.Profiles);
+                profileContainer.Profiles.AddRange(storedContainer?.Profiles);
             }
 
-            return myLS;
+            return profileContainer;
         }
     }
 }

@@ -54,24 +54,24 @@ namespace SmartBuy.Sage50c.Forms.Settings
         {
             if (settings != null)
             {
-                var unit = JsonConvert.DeserializeObject<Default>(settings);
-                Active.Checked = unit.Active;
-                TbProfileName.Text = unit.ProfileName;
-                userControlDocConfig1.DocumentType = unit.DocumentType;
-                userControlDocConfig1.TransDoc = unit.TransDoc;
-                userControlDocConfig1.TransSerial = unit.TransSerial;
-                userControlDocConfig1.SalesmanID = unit.SalesmanID;
-                userControlDocConfig1.PaymentID = unit.PaymentID;
+                var profile = JsonConvert.DeserializeObject<Default>(settings);
+                Active.Checked = profile.Active;
+                TbProfileName.Text = profile.ProfileName;
+                userControlDocConfig1.DocumentType = profile.DocumentType;
+                userControlDocConfig1.TransDoc = profile.TransDoc;
+                userControlDocConfig1.TransSerial = profile.TransSerial;
+                userControlDocConfig1.SalesmanID = profile.SalesmanID;
+                userControlDocConfig1.PaymentID = profile.PaymentID;
                 // The JSON property keeps the spelling ColorCellReadyOnly; renaming it would make
                 // older saved settings lose their colour.
-                userControlDocConfig1.ColorCellReadOnly = unit.ColorCellReadyOnly;
+                userControlDocConfig1.ColorCellReadOnly = profile.ColorCellReadyOnly;
 
                 // Campos Sage 50
-                this.MappingFields = unit.MappingFields;
+                this.MappingFields = profile.MappingFields;
                 // Held in fields rather than pushed to QueryBuilderUserControl1, because that
                 // control gets SmartApp and its values only in DefaultUC_Load.
-                this.MappingFieldsFilter = unit.MappingFieldsFilter;
-                this.QuerySQL = unit.QuerySQL;
+                this.MappingFieldsFilter = profile.MappingFieldsFilter;
+                this.QuerySQL = profile.QuerySQL;
             }
             else
             {
@@ -137,10 +137,10 @@ namespace SmartBuy.Sage50c.Forms.Settings
         /// </summary>
         private void Active_CheckedChanged(object sender, EventArgs e)
         {
-            bool Activated = Active.Checked;
-            GbBase.Enabled = Activated;
-            GbQueryBuilder.Enabled = Activated;
-            TbProfileName.Enabled = Activated;
+            bool activated = Active.Checked;
+            GbBase.Enabled = activated;
+            GbQueryBuilder.Enabled = activated;
+            TbProfileName.Enabled = activated;
 
             Active.Enabled = true;
         }

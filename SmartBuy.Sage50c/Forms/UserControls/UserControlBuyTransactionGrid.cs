@@ -411,16 +411,16 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 listStockHistory.ForEach(line =>
                 {
                     // Each stock line must have a matching detail with the same ItemID and
-                    // LineItemID. Otherwise trState is null.
-                    BuyTransactionDetail trState = listBuyTransactionDetail.Where(detail => detail.ItemID == line.ItemID && detail.LineItemID == line.LineItemID).ToList().FirstOrDefault();
-                    decimal costPostVAT = Convert.ToDecimal((line.TotalOtherCostsAmount + (documentHaveTax ? trState.TotalTaxIncludedAmount : trState.TotalNetAmount)) / line.Quantity);
+                    // LineItemID. Otherwise transactionDetail is null.
+                    BuyTransactionDetail transactionDetail = listBuyTransactionDetail.Where(detail => detail.ItemID == line.ItemID && detail.LineItemID == line.LineItemID).ToList().FirstOrDefault();
+                    decimal costPostVAT = Convert.ToDecimal((line.TotalOtherCostsAmount + (documentHaveTax ? transactionDetail.TotalTaxIncludedAmount : transactionDetail.TotalNetAmount)) / line.Quantity);
                     dr = DataTable.NewRow();
                     dr[ColumnItemID] = line.ItemID;
                     dr[ColumnItemDescription] = listItemNames.FirstOrDefault(fod => fod.ItemID == line.ItemID)?.Description;
                     dr[ColumnQuantity] = line.Quantity;
-                    dr[ColumnPrice] = documentHaveTax ? trState.TaxIncludedPrice : trState.UnitPrice;
-                    dr[ColumnDiscount] = trState.DiscountPercent;
-                    dr[ColumnTotalLine] = documentHaveTax ? trState.TotalTaxIncludedAmount : trState.TotalNetAmount;
+                    dr[ColumnPrice] = documentHaveTax ? transactionDetail.TaxIncludedPrice : transactionDetail.UnitPrice;
+                    dr[ColumnDiscount] = transactionDetail.DiscountPercent;
+                    dr[ColumnTotalLine] = documentHaveTax ? transactionDetail.TotalTaxIncludedAmount : transactionDetail.TotalNetAmount;
 
                     ListSharingCostType.ForEach(fe => {
                         // The value is the quantity times the summed stored values. For example, 4
@@ -727,14 +727,14 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 }
             });
 
-            foreach (DataGridViewColumn i in dtGridBuyTransactionViewTotals.Columns)
+            foreach (DataGridViewColumn totalsColumn in dtGridBuyTransactionViewTotals.Columns)
             {
                 // Each totals column copies the width of the same-named column in the main grid,
                 // keeping the two grids aligned.
-                DataGridViewColumn totalfix = dtGridBuyTransactionView.Columns[i.Name];
-                if (totalfix != null)
+                DataGridViewColumn mainColumn = dtGridBuyTransactionView.Columns[totalsColumn.Name];
+                if (mainColumn != null)
                 {
-                    i.Width = totalfix.Width;
+                    totalsColumn.Width = mainColumn.Width;
                 }
             }
         }

@@ -48,7 +48,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         }
 
         public string HtmlContent { get; private set; }
-        private System.Timers.Timer LicenseCheckTimer { get; set; } = new System.Timers.Timer() { Interval = 1 };
+        private System.Timers.Timer HtmlContentTimer { get; set; } = new System.Timers.Timer() { Interval = 1 };
         private string ColumnSharingCostTypeID { get; } = "ID";
 
         private string ColumnSharingCostTypeDescription { get; } = "Tipo";
@@ -187,18 +187,18 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// </summary>
         private void htmlEditor1_OnBrowserReady(object sender, EventArgs e)
         {
-            LicenseCheckTimer.SynchronizingObject = this;
-            LicenseCheckTimer.Enabled = true;
-            LicenseCheckTimer.Elapsed -= LicenseCheckTimer_Elapsed;
-            LicenseCheckTimer.Elapsed += LicenseCheckTimer_Elapsed;
+            HtmlContentTimer.SynchronizingObject = this;
+            HtmlContentTimer.Enabled = true;
+            HtmlContentTimer.Elapsed -= HtmlContentTimer_Elapsed;
+            HtmlContentTimer.Elapsed += HtmlContentTimer_Elapsed;
 
-            LicenseCheckTimer.Start();
+            HtmlContentTimer.Start();
         }
 
-        private void LicenseCheckTimer_Elapsed(object sender, ElapsedEventArgs e)
+        private void HtmlContentTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            LicenseCheckTimer.Stop();
-            LicenseCheckTimer.Enabled = false;
+            HtmlContentTimer.Stop();
+            HtmlContentTimer.Enabled = false;
 
             htmlEditor1.HtmlContent = HtmlContent;
         }

@@ -62,35 +62,35 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 userControlSharingCostsTypes1.SmartApp = SmartApp;
                 userControlSharingCostsTypes1.LoadData();
 
-                var paymentList = new List<ComboboxItem>();
-                var paymentListSelected = new List<ComboboxItem>();
+                var documentList = new List<ComboboxItem>();
+                var selectedDocuments = new List<ComboboxItem>();
 
                 // Loads every document type; each one becomes a checkbox item, and those whose
                 // value is in the saved settings are marked as selected.
-                var TransDocuments = new DocumentHelper(SmartApp).GetListOfDocuments(new List<long>() { 0L }, -1);
-                TransDocuments.ForEach(fe =>
+                var transDocuments = new DocumentHelper(SmartApp).GetListOfDocuments(new List<long>() { 0L }, -1);
+                transDocuments.ForEach(fe =>
                 {
-                    var paymentMethod = new ComboboxItem() { Text = fe.Text, Value = fe.Value };
-                    paymentList.Add(paymentMethod);
+                    var document = new ComboboxItem() { Text = fe.Text, Value = fe.Value };
+                    documentList.Add(document);
 
                     // Contains<object> compares each entry of the saved list with the boxed
                     // document value using Equals, so a saved entry only matches when its type and
                     // value both match fe.Value.
                     if (App.Settings.TransDocuments.Contains<object>(fe.Value))
                     {
-                        paymentListSelected.Add(paymentMethod);
+                        selectedDocuments.Add(document);
                     }
                 });
 
-                ListSelectionWrapper<ComboboxItem> StatusSelections = new ListSelectionWrapper<ComboboxItem>(paymentList, "Text");
-                InitializeCheckBoxComboBox(comboBoxTransDocument1, StatusSelections);
+                ListSelectionWrapper<ComboboxItem> documentSelections = new ListSelectionWrapper<ComboboxItem>(documentList, "Text");
+                InitializeCheckBoxComboBox(comboBoxTransDocument1, documentSelections);
 
                 // Selection is applied after the data source is bound, since FindObjectWithItem
                 // looks the item up in the wrapper, which holds only what was built from
-                // paymentList.
-                paymentListSelected.ForEach(fe =>
+                // documentList.
+                selectedDocuments.ForEach(fe =>
                         {
-                            StatusSelections.FindObjectWithItem(fe).Selected = true;
+                            documentSelections.FindObjectWithItem(fe).Selected = true;
                         });
 
                 cbShowSharingCostWindow.Checked = App.Settings.ShowSharingCostWindow;

@@ -227,13 +227,13 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 itemList.ForEach(line =>
                 {
                     dr = DataTable.NewRow();
-                    var t = sharingCostTypeList.Where(w => Convert.ToInt32(w.id) == line.SharingCostTypeID).FirstOrDefault();
+                    var sharingCostType = sharingCostTypeList.Where(w => Convert.ToInt32(w.id) == line.SharingCostTypeID).FirstOrDefault();
                     dr[ColumnSupplier] = line.SupplierID;
                     dr[ColumnSupplierText] = listSupplier.Where(w => Convert.ToInt32(w.Value) == line.SupplierID).FirstOrDefault()?.Text;
                     dr[ColumnSupplierCurrencySymbol] = SmartApp.Engine.DSOCache.CurrencyProvider.GetCurrency(SmartApp.Engine.DSOCache.SupplierProvider.GetSupplier(Convert.ToInt32(line.SupplierID), false)?.CurrencyID, "")?.Symbol ?? SmartApp.Engine.SystemSettings.BaseCurrency.Symbol;
                     dr[ColumnCostSharingType] = line.SharingCostTypeID;
-                    dr[ColumnCostSharingTypeItemID] = t?.ItemID;
-                    dr[ColumnCostSharingTypeText] = t?.desig;
+                    dr[ColumnCostSharingTypeItemID] = sharingCostType?.ItemID;
+                    dr[ColumnCostSharingTypeText] = sharingCostType?.desig;
                     // Null columns are left as DBNull, and ConvertData and the total calculation
                     // rely on that to tell a fixed amount from a percentage.
                     if (line.SharingCostValue != null)
@@ -661,8 +661,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// </summary>
         private void bInsert_Click(object sender, EventArgs e)
         {
-            var t = DataTable;
-            var row = t.NewRow();
+            var table = DataTable;
+            var row = table.NewRow();
 
             var selectedSupplier = (ComboboxItem)cbSupplier.SelectedItem;
             var selectedCostSharingType = (UX_SD_Buy_SharingCost_Type)cbSharingCostTypeID.SelectedItem;
@@ -693,7 +693,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     break;
             }
 
-            t.Rows.Add(row);
+            table.Rows.Add(row);
 
             var myLine = new UX_SD_Buy_SharingCost_Item
             {
@@ -715,7 +715,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             }
             MySharingCostItemList.Add(myLine);
 
-            DataTable = t;
+            DataTable = table;
 
             CalculateSharingCostPrice();
         }
@@ -778,20 +778,20 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 if (existingLine != null)
                 {
 
-                    var currentStartDate = ((DateTime)existingLine[ColumnCostSharingDateStart]);
-                    var currentEndDate = ((DateTime)existingLine[ColumnCostSharingDateEnd]);
+                    var existingStartDate = ((DateTime)existingLine[ColumnCostSharingDateStart]);
+                    var existingEndDate = ((DateTime)existingLine[ColumnCostSharingDateEnd]);
 
-                    var existingStartDate = DateTime.ParseExact((dtpDateStart.Value.ToString("yyyy-MM-dd")), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture); ;
-                    var existingEndDate = DateTime.ParseExact(dtpDateEnd.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                    var newStartDate = DateTime.ParseExact((dtpDateStart.Value.ToString("yyyy-MM-dd")), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture); ;
+                    var newEndDate = DateTime.ParseExact(dtpDateEnd.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
 
                     // Detects an overlap when a new end point falls inside the existing period, or
                     // when the new range fully contains the old one, such as 1–31 against 10–20.
-                    if ((existingStartDate >= currentStartDate
-                        && existingStartDate <= currentEndDate)
-                        || (existingEndDate >= currentStartDate
-                        && existingEndDate <= currentEndDate)
-                        || (existingStartDate <= currentStartDate
-                        && existingEndDate >= currentEndDate))
+                    if ((newStartDate >= existingStartDate
+                        && newStartDate <= existingEndDate)
+                        || (newEndDate >= existingStartDate
+                        && newEndDate <= existingEndDate)
+                        || (newStartDate <= existingStartDate
+                        && newEndDate >= existingEndDate))
                     {
                         SmartApp.Engine.CoreGlobalSettings.MsgBoxFrontOffice(Global.ErrorDatesIntercept, VBA.VbMsgBoxStyle.vbExclamation, Extender.MsgTitle);
                         valid = false;

@@ -232,10 +232,10 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                     return;
                 }
 
-                var newDataRow = (Item)JObject.Parse(response.Data.ToString()).ToObject<Item>(SmartApp.Engine.Serializer);
+                var item = (Item)JObject.Parse(response.Data.ToString()).ToObject<Item>(SmartApp.Engine.Serializer);
                 // Properties are keyed by their exact name. Matching columns to properties is
                 // case-sensitive here, even though matching columns to mappings ignores case.
-                var modelProps = newDataRow.GetType().GetProperties().ToDictionary(p => p.Name, p => p);
+                var modelProps = item.GetType().GetProperties().ToDictionary(p => p.Name, p => p);
 
                 //! Add DataRow
                 DataRow newRow = sourceTable.NewRow();
@@ -269,7 +269,7 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
 
                     if (propName != null)
                     {
-                        value = modelProps[propName].GetValue(newDataRow);
+                        value = modelProps[propName].GetValue(item);
                     }
 
                     // Columns with no matching property, or a null property, get DBNull.
@@ -277,7 +277,7 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                     newRow[col.ColumnName] = value ?? DBNull.Value;
                 }
 
-                ApplyDefaultValuesToRow(newRow, newDataRow.ItemID);
+                ApplyDefaultValuesToRow(newRow, item.ItemID);
 
                 var tickedRows = dataGridView1.Rows.Cast<DataGridViewRow>().Where(r => Convert.ToBoolean(r.Cells[_SelectRow].Value)).Select(r => (r.DataBoundItem as DataRowView)?.Row).ToList();
                 tickedRows.Add(newRow);
