@@ -144,8 +144,6 @@ namespace SmartBuy.Sage50c
 
                 var resultDescription = string.Empty;
 
-                resultDescription = string.Empty;
-
                 // Errors from framework start-up are not shown by the framework itself; a failed
                 // start just returns null.
                 SmartApp.displayErrors = false;

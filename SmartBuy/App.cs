@@ -246,7 +246,7 @@ namespace SmartBuy
 
                     if (result.Status == HttpStatusCode.OK)
                     {
-                        SmartApp.Logger.Info($"Document 'RCSD' created successfully.");
+                        SmartApp.Logger.Info($"Document '{_DocumentID}' created successfully.");
 
                     }
                     else

@@ -30,14 +30,14 @@ namespace SmartBuy.Sage50c.Components
                 this.Items.Add("[Novo Perfil]");
             }
 
-            var profileContainer = SmartApp.Settings.GetLocalSettings<ProfileContainer>("SmartBUYDocAssistant", new ProviderSettingsConverter());
+            var profileContainer = SmartApp.Settings.GetLocalSettings<ProfileContainer>(App._AppTitleIDDocAssistant, new ProviderSettingsConverter());
             if (profileContainer != null)
             {
 
 
                 // Profiles is not checked for null, so a container without a profile list throws
                 // here.
-                foreach (IProviderSettings item in profileContainer?.Profiles)
+                foreach (IProviderSettings item in profileContainer.Profiles)
                 {
 
                     // Inactive profiles are skipped only when LoadOnlyActive is set; otherwise

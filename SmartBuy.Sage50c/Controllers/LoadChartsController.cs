@@ -22,9 +22,9 @@ namespace SmartBuy.Sage50c.Controllers
         {
             set
             {
-                _transDocument = value.Split('-')[0].ToString();
-                _transSerial = value.Split('-')[1].ToString();
-                _transDocNumber = Convert.ToInt64(value.Split('-')[2].ToString());
+                _transDocument = value.Split('-')[0];
+                _transSerial = value.Split('-')[1];
+                _transDocNumber = Convert.ToInt64(value.Split('-')[2]);
             }
         }
         #endregion

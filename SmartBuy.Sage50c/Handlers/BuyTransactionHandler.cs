@@ -319,11 +319,11 @@ namespace SmartBuy.Sage50c.Handlers
                         }
                         break;
 
-                    case "smartbuy.generatescmitems":
+                    case App._FunctionGenerateSharingCostsForMissingItems:
                         new Helper().ProcessGenerateSharingCostsForMissingItems();
                         break;
 
-                    case "smartbuy.importdocuments":
+                    case App._FunctionImportDocuments:
                         using (var f = new ImportWizardForm(this.SmartApp, this.App))
                         {
                             f.ShowDialog();

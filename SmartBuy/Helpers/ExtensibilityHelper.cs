@@ -494,7 +494,7 @@ namespace SmartBuy.Helpers
                     // Several shares for one line must come one after another. The first resets
                     // the stock history cost and the rest add to it. If shares for one line are
                     // not next to each other, an earlier share is overwritten.
-                    firstItemTime = lastItemID == x.LineItemID ? false : true;
+                    firstItemTime = lastItemID != x.LineItemID;
                     lastItemID = x.LineItemID;
                     double priceToUse = originalTransactionLine == null ? 0 : transaction.TransactionTaxIncluded ? originalTransactionLine.TotalTaxIncludedAmount : originalTransactionLine.TotalAmount;
 
@@ -510,16 +510,16 @@ namespace SmartBuy.Helpers
                              .ForEach(line =>
                              {
                                  if (firstItemTime)
-                                     line.TotalOtherCostsAmount = (double)(double)x.SharingCostFinal;
+                                     line.TotalOtherCostsAmount = (double)x.SharingCostFinal;
                                  else
-                                     line.TotalOtherCostsAmount += (double)(double)x.SharingCostFinal;
+                                     line.TotalOtherCostsAmount += (double)x.SharingCostFinal;
 
                                  SmartApp.Logger.Info($"Updated StockHistory: ItemID {line.ItemID}, New TotalOtherCostsAmount: {line.TotalOtherCostsAmount}");
 
                                  dbContext.SaveChanges();
                              });
                     // The header total is the plain sum of every share in the list.
-                    totalOtherCostAmount += (double)(double)x.SharingCostFinal;
+                    totalOtherCostAmount += (double)x.SharingCostFinal;
                 });
 
 
@@ -1163,7 +1163,7 @@ namespace SmartBuy.Helpers
                 // Reads every rule of the supplier, with no date filter.
                 List<UX_SD_Buy_SharingCost_Item> sharingCostItems = GetUXSDBuySharingCostItem("", supplierID, DateTime.Now, false);
 
-                List<SmartFramework.Sage50c.EF.Item> itemSearch = (new ItemHelper(SmartApp).GetItems());
+                List<SmartFramework.Sage50c.EF.Item> itemSearch = new ItemHelper(SmartApp).GetItems();
                 // Items with no rule for this supplier.
                 List<SmartFramework.Sage50c.EF.Item> missingSharingCostItems = itemSearch.Where(itemSharingCost => sharingCostItems.Any(item => itemSharingCost.ItemID == item.ItemID) == false).ToList();
 
@@ -1199,7 +1199,7 @@ namespace SmartBuy.Helpers
                             dbContext.SaveChanges();
                             // The toggle carries across items, so the first rule of each item does
                             // not always get a value.
-                            setValue = setValue ? false : true;
+                            setValue = !setValue;
                         }
                     }
                 }
@@ -1280,14 +1280,14 @@ namespace SmartBuy.Helpers
             }
         }
 
-        public Models.ProfileContainer ReadProfilesDataBase()
+        public ProfileContainer ReadProfilesDataBase()
         {
-            SmartBuy.Models.ProfileContainer profileContainer = new SmartBuy.Models.ProfileContainer();
+            ProfileContainer profileContainer = new ProfileContainer();
             // Never returns null: with no stored settings the container is empty.
-            SmartBuy.Models.ProfileContainer storedContainer = SmartApp.Settings.GetLocalSettings<SmartBuy.Models.ProfileContainer>("SmartBUYDocAssistant", new SmartBuy.Models.ProviderSettingsConverter());
+            ProfileContainer storedContainer = SmartApp.Settings.GetLocalSettings<ProfileContainer>(App._AppTitleIDDocAssistant, new ProviderSettingsConverter());
             if (storedContainer != null)
             {
-                profileContainer.Profiles.AddRange(storedContainer?.Profiles);
+                profileContainer.Profiles.AddRange(storedContainer.Profiles);
             }
 
             return profileContainer;

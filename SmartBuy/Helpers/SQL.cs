@@ -36,8 +36,7 @@ namespace SmartBuy.Helpers
             }
             catch (Exception ex)
             {
-                var r = ($"Message: {ex.Message}. InnerException: {(ex.InnerException != null ? ex.InnerException.Message : string.Empty)}. StackTrace: {ex.StackTrace}.");
-                SmartApp.Logger.Error(r);
+                SmartApp.Logger.Error($"Message: {ex.Message}. InnerException: {(ex.InnerException != null ? ex.InnerException.Message : string.Empty)}. StackTrace: {ex.StackTrace}.");
 
                 isSuccess = false;
             }

@@ -32,6 +32,6 @@ namespace SmartBuy.Models
         /// A stored list replaces the default one when read, so "RCSD" is not added again.
         /// </summary>
         [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
-        public List<string> TransDocuments { get; set; } = new List<string>() { "RCSD" };
+        public List<string> TransDocuments { get; set; } = new List<string>() { App._DocumentID };
     }
 }

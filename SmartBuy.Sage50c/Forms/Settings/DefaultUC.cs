@@ -90,7 +90,7 @@ namespace SmartBuy.Sage50c.Forms.Settings
         {
             if (string.IsNullOrEmpty(TbProfileName.Text))
             {
-                MessageBox.Show("O campo Nome do Perfil é obrigatório", "SmartBuy",
+                MessageBox.Show("O campo Nome do Perfil é obrigatório", Extender.MsgTitle,
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 TbProfileName.Focus();
                 return false;

@@ -35,9 +35,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 // The value must have the form "Document-Serial-Number", split on '-'. The serial
                 // must not contain '-', and the third part must parse as a long. Setting it loads
                 // the whole grid at once, so SmartApp must already be assigned.
-                _transDocument = value.Split('-')[0].ToString();
-                _transSerial = value.Split('-')[1].ToString();
-                _transDocNumber = Convert.ToInt64(value.Split('-')[2].ToString());
+                _transDocument = value.Split('-')[0];
+                _transSerial = value.Split('-')[1];
+                _transDocNumber = Convert.ToInt64(value.Split('-')[2]);
                 LoadInfoByDocument();
             }
         }
@@ -338,7 +338,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             DataTable = GetDataTableSchema(dtGridBuyTransactionView);
             DataTableTotals = GetDataTableSchema(dtGridBuyTransactionViewTotals);
 
-            ((DataGridView)dtGridBuyTransactionView).Columns.Cast<DataGridViewColumn>().ToList().ForEach(column =>
+            dtGridBuyTransactionView.Columns.Cast<DataGridViewColumn>().ToList().ForEach(column =>
             {
                 column.HeaderCell.Style.BackColor = ColorTranslator.FromHtml("#51534A");
                 column.HeaderCell.Style.ForeColor = Color.White; // Text color
@@ -346,21 +346,21 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
             ListSharingCostType.ForEach(feSharingCostType =>
             {
-                ((DataGridView)dtGridBuyTransactionView).Columns[feSharingCostType.Item2].HeaderText = _columnValue;
-                ((DataGridView)dtGridBuyTransactionView).Columns[feSharingCostType.Item4].HeaderText = _columnPercentage;
-                ((DataGridView)dtGridBuyTransactionView).Columns[feSharingCostType.Item6].HeaderText = _columnUnitPrice;
+                dtGridBuyTransactionView.Columns[feSharingCostType.Item2].HeaderText = _columnValue;
+                dtGridBuyTransactionView.Columns[feSharingCostType.Item4].HeaderText = _columnPercentage;
+                dtGridBuyTransactionView.Columns[feSharingCostType.Item6].HeaderText = _columnUnitPrice;
             });
 
-            ((DataGridView)dtGridBuyTransactionViewTotals).AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
-            ((DataGridView)dtGridBuyTransactionViewTotals).AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+            dtGridBuyTransactionViewTotals.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+            dtGridBuyTransactionViewTotals.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 
             // Everything except the cost columns and Memo is treated as read-only. Calculation
             // only reacts to columns not in this list, and does nothing while the list is still
             // empty.
-            ListReadOnlyColumns.AddRange(((DataGridView)dtGridBuyTransactionView).Columns.Cast<DataGridViewColumn>().Where(w => !w.Name.StartsWith(_listSharingCostColumnName) && w.Name != "Memo").Select(s => s.Name));
+            ListReadOnlyColumns.AddRange(dtGridBuyTransactionView.Columns.Cast<DataGridViewColumn>().Where(w => !w.Name.StartsWith(_listSharingCostColumnName) && w.Name != "Memo").Select(s => s.Name));
             // In the totals grid the unit columns are also read-only, because a unit amount cannot
             // be spread over all lines.
-            ListReadOnlyTotalsColumns.AddRange(((DataGridView)dtGridBuyTransactionViewTotals).Columns.Cast<DataGridViewColumn>().Where(w => (!w.Name.StartsWith(_listSharingCostColumnName) || (w.Name.StartsWith(_listSharingCostColumnName) && w.Name.EndsWith(_sufixUnitValue))) && w.Name != "Memo").Select(s => s.Name));
+            ListReadOnlyTotalsColumns.AddRange(dtGridBuyTransactionViewTotals.Columns.Cast<DataGridViewColumn>().Where(w => (!w.Name.StartsWith(_listSharingCostColumnName) || (w.Name.StartsWith(_listSharingCostColumnName) && w.Name.EndsWith(_sufixUnitValue))) && w.Name != "Memo").Select(s => s.Name));
         }
 
         private void LoadListSharingCost()
@@ -444,9 +444,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
             dtGridBuyTransactionView.ClearSelection();
             LoadDocumentData();
-            ((DataGridView)dtGridBuyTransactionView).Rows.Cast<DataGridViewRow>().ToList().ForEach(feRow =>
+            dtGridBuyTransactionView.Rows.Cast<DataGridViewRow>().ToList().ForEach(feRow =>
             {
-                ((DataGridView)dtGridBuyTransactionView).Columns.Cast<DataGridViewColumn>().Where(w => !ListReadOnlyColumns.Contains(w.Name) && w.Name != "Memo").ToList().ForEach(feColumn =>
+                dtGridBuyTransactionView.Columns.Cast<DataGridViewColumn>().Where(w => !ListReadOnlyColumns.Contains(w.Name) && w.Name != "Memo").ToList().ForEach(feColumn =>
                 {
                     // forceValue is false, so a zero cell does not overwrite its siblings on load.
                     // Only non-zero cells drive the recalculation.
@@ -455,7 +455,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             });
             // The costs are computed once for all rows after the per-cell pass. That is why
             // Calculation was told to skip them.
-            CalculateCosts(((DataTable)DataTable).Rows.Cast<DataRow>().ToList());
+            CalculateCosts(DataTable.Rows.Cast<DataRow>().ToList());
             CalculateTotals();
         }
 
@@ -466,12 +466,12 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// </summary>
         private void CalculateType(int columnIndex, int rowIndex, bool forceValue = true)
         {
-            DataGridViewCell dataGridViewCell = ((DataGridView)dtGridBuyTransactionView)[columnIndex, rowIndex];
+            DataGridViewCell dataGridViewCell = dtGridBuyTransactionView[columnIndex, rowIndex];
             // The suffix runs from the last '-', for example "-Percentage". Removing it leaves the
             // prefix shared by the sibling columns.
             string finalString = dataGridViewCell.OwningColumn.Name.Substring(dataGridViewCell.OwningColumn.Name.LastIndexOf("-"));
-            DataGridViewCell totalLine = ((DataGridView)dtGridBuyTransactionView)[ColumnTotalLine, rowIndex];
-            DataGridViewCell qty = ((DataGridView)dtGridBuyTransactionView)[ColumnQuantity, rowIndex];
+            DataGridViewCell totalLine = dtGridBuyTransactionView[ColumnTotalLine, rowIndex];
+            DataGridViewCell qty = dtGridBuyTransactionView[ColumnQuantity, rowIndex];
 
             // Cells that do not parse are left untouched. A line total or quantity of zero makes
             // the decimal divisions below throw.
@@ -482,22 +482,22 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 if(dataGridViewCell.OwningColumn.Name.Contains(_sufixPercentage) && (value != 0 || forceValue))
                 {
                     round = Math.Round(((value * total) / 100), 2, MidpointRounding.AwayFromZero);
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixValue, rowIndex].Value = round;
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
+                    dtGridBuyTransactionView[columnsName + _sufixValue, rowIndex].Value = round;
+                    dtGridBuyTransactionView[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
                 }
                 // "-UnitValue" does not contain "-Value", so only one of the three branches runs
                 // for a given column.
                 if (dataGridViewCell.OwningColumn.Name.Contains(_sufixValue) && (value != 0 || forceValue))
                 {
                     round = Math.Round(value, 2, MidpointRounding.AwayFromZero);
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
+                    dtGridBuyTransactionView[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
+                    dtGridBuyTransactionView[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
                 }
                 if (dataGridViewCell.OwningColumn.Name.Contains(_sufixUnitValue) && (value != 0 || forceValue))
                 {
                     round = Math.Round((value * quantity), 2, MidpointRounding.AwayFromZero);
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixValue, rowIndex].Value = round;
-                    ((DataGridView)dtGridBuyTransactionView)[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
+                    dtGridBuyTransactionView[columnsName + _sufixValue, rowIndex].Value = round;
+                    dtGridBuyTransactionView[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
                 }                
             }
         }
@@ -534,7 +534,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         {
             // The totals table holds a single row, which is reused across recalculations.
             DataRow drTotal = (DataTableTotals.Rows.Count == 0) ? DataTableTotals.NewRow() : DataTableTotals.Rows[0];
-            List<DataRow> listDataRows = ((DataTable)DataTable).Rows.Cast<DataRow>().ToList();
+            List<DataRow> listDataRows = DataTable.Rows.Cast<DataRow>().ToList();
             drTotal[ColumnItemID] = ColumnTotals;
             drTotal[ColumnItemDescription] = string.Empty;
             drTotal[ColumnQuantity] = listDataRows.Sum(s => Convert.ToDouble(s[ColumnQuantity]));
@@ -627,7 +627,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 // The first six columns, from the item to the line total, are grouped under one
                 // caption.
                 PaintGrid(dataGridView, e, "Documento", 0, 6);
-                var columns_ListSharingCost = ((DataGridView)dataGridView).Columns.Cast<DataGridViewColumn>().Where(w => w.Name.StartsWith(_listSharingCostColumnName));
+                var columns_ListSharingCost = dataGridView.Columns.Cast<DataGridViewColumn>().Where(w => w.Name.StartsWith(_listSharingCostColumnName));
                 // With no cost columns there are no names either, so no cost caption is drawn.
                 var startPosition = columns_ListSharingCost.FirstOrDefault()?.Index ?? 0;
                 var names = ListSharingCost.GroupBy(fe => fe.Item1).Select(group => group.First().Item3).ToArray();
@@ -775,7 +775,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     foreach (DataRow dr in DataTable.Rows)
                     {
                         dr[columnName] = value;
-                        var columnIndex = ((DataGridView)dtGridBuyTransactionView).Columns.Cast<DataGridViewColumn>().FirstOrDefault(column => column.Name == columnName)?.Index;
+                        var columnIndex = dtGridBuyTransactionView.Columns.Cast<DataGridViewColumn>().FirstOrDefault(column => column.Name == columnName)?.Index;
 
                         if (columnIndex.HasValue)
                         {
@@ -791,17 +791,17 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     // Value: the amount is split by each line's share of the line totals. For
                     // example, 30 over lines of 100 and 200 gives 10 and 20. If all line totals
                     // are zero, this division throws.
-                    decimal totalLines = ((DataTable)DataTable).Rows.Cast<DataRow>().Sum(s => Convert.ToDecimal(s[ColumnTotalLine])); // Total de todas as linhas {E}{Total das linhas}
+                    decimal totalLines = DataTable.Rows.Cast<DataRow>().Sum(s => Convert.ToDecimal(s[ColumnTotalLine])); // Total de todas as linhas {E}{Total das linhas}
                     foreach (DataRow drRow in DataTable.Rows)
                     {
                         var percentage = ((Convert.ToDecimal(drRow[ColumnTotalLine])) / totalLines) * 100; // Percentagem de cada linha {Cx} = (({E}{Valor dessa Linha} / {Total das linhas}) * 100)
                         drRow[columnName] = value * (percentage / 100); // Valor Total * Percentagem de cada linha
                         
-                        var columnIndex = ((DataGridView)dtGridBuyTransactionView).Columns.Cast<DataGridViewColumn>().FirstOrDefault(column => column.Name == columnName)?.Index;
+                        var columnIndex = dtGridBuyTransactionView.Columns.Cast<DataGridViewColumn>().FirstOrDefault(column => column.Name == columnName)?.Index;
 
                         if (columnIndex.HasValue)
                         {
-                            Calculation(dtGridBuyTransactionView, new DataGridViewCellEventArgs(columnIndex.Value, ((DataGridView)dtGridBuyTransactionView).Rows.Cast<DataGridViewRow>().First(r => ((DataRowView)r.DataBoundItem).Row == drRow).Index), false, false, true);
+                            Calculation(dtGridBuyTransactionView, new DataGridViewCellEventArgs(columnIndex.Value, dtGridBuyTransactionView.Rows.Cast<DataGridViewRow>().First(r => ((DataRowView)r.DataBoundItem).Row == drRow).Index), false, false, true);
                         }
                         refRow++;
                     }
@@ -809,7 +809,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
 
                 // The per-line calls above skipped costs and totals, so they are computed once
                 // here for all rows.
-                CalculateCosts(((DataTable)DataTable).Rows.Cast<DataRow>().ToList());
+                CalculateCosts(DataTable.Rows.Cast<DataRow>().ToList());
                 CalculateTotals();
             }
         }

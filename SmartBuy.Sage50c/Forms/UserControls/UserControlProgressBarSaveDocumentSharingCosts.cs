@@ -139,7 +139,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 if (MyListUXSDBuySharingCostBuyTransactions.Count > 0)
                     InvokeAction(() =>
                     {
-                        var responseRCSD = extensibilityHelper.CreateSharingCostsDocumentSage(Transaction, MyListUXSDBuySharingCostBuyTransactions, "RCSD", TransSerial);
+                        var responseRCSD = extensibilityHelper.CreateSharingCostsDocumentSage(Transaction, MyListUXSDBuySharingCostBuyTransactions, App._DocumentID, TransSerial);
                         progressBarUserControl1.ProgressBarStepIncrement();
                         // A non-OK reply does not throw; it only marks failure so the finally
                         // block reverts the saved costs.

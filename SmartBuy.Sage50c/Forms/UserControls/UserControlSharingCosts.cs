@@ -678,8 +678,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             row[ColumnCostSharingType] = selectedCostSharingType.id;
             row[ColumnCostSharingTypeItemID] = selectedCostSharingType.ItemID;
             row[ColumnCostSharingTypeText] = selectedCostSharingType.desig;
-            row[ColumnCostSharingDateStart] = DateTime.ParseExact(dtpDateStart.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-            row[ColumnCostSharingDateEnd] = DateTime.ParseExact(dtpDateEnd.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+            row[ColumnCostSharingDateStart] = DateTime.ParseExact(dtpDateStart.Value.ToString(ExtensibilityHelper._dateFormat), ExtensibilityHelper._dateFormat, System.Globalization.CultureInfo.InvariantCulture);
+            row[ColumnCostSharingDateEnd] = DateTime.ParseExact(dtpDateEnd.Value.ToString(ExtensibilityHelper._dateFormat), ExtensibilityHelper._dateFormat, System.Globalization.CultureInfo.InvariantCulture);
             // Dots become commas before conversion, so "1.5" reads as 1,5 only under a culture
             // whose decimal separator is a comma. An empty text makes Convert.ToDecimal return 0.
             var valueOrPercentage = Convert.ToDecimal(txSharingCostValueOrPercentage.Text.Replace(".", ","));
@@ -701,8 +701,8 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 SupplierID = Convert.ToInt64(selectedSupplier.Value),
                 SharingCostTypeID = selectedCostSharingType.id,
                 SharingCostTypeIDItemID = selectedCostSharingType.ItemID,
-                DateStart = DateTime.ParseExact(dtpDateStart.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture),
-                DateEnd = DateTime.ParseExact(dtpDateEnd.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture),
+                DateStart = DateTime.ParseExact(dtpDateStart.Value.ToString(ExtensibilityHelper._dateFormat), ExtensibilityHelper._dateFormat, System.Globalization.CultureInfo.InvariantCulture),
+                DateEnd = DateTime.ParseExact(dtpDateEnd.Value.ToString(ExtensibilityHelper._dateFormat), ExtensibilityHelper._dateFormat, System.Globalization.CultureInfo.InvariantCulture),
             };
             switch (selectedValueOrPercentage.Value)
             {
@@ -778,11 +778,11 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 if (existingLine != null)
                 {
 
-                    var existingStartDate = ((DateTime)existingLine[ColumnCostSharingDateStart]);
-                    var existingEndDate = ((DateTime)existingLine[ColumnCostSharingDateEnd]);
+                    var existingStartDate = (DateTime)existingLine[ColumnCostSharingDateStart];
+                    var existingEndDate = (DateTime)existingLine[ColumnCostSharingDateEnd];
 
-                    var newStartDate = DateTime.ParseExact((dtpDateStart.Value.ToString("yyyy-MM-dd")), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture); ;
-                    var newEndDate = DateTime.ParseExact(dtpDateEnd.Value.ToString("yyyy-MM-dd"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                    var newStartDate = DateTime.ParseExact(dtpDateStart.Value.ToString(ExtensibilityHelper._dateFormat), ExtensibilityHelper._dateFormat, System.Globalization.CultureInfo.InvariantCulture);
+                    var newEndDate = DateTime.ParseExact(dtpDateEnd.Value.ToString(ExtensibilityHelper._dateFormat), ExtensibilityHelper._dateFormat, System.Globalization.CultureInfo.InvariantCulture);
 
                     // Detects an overlap when a new end point falls inside the existing period, or
                     // when the new range fully contains the old one, such as 1–31 against 10–20.

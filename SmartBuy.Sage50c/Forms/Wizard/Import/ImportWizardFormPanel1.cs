@@ -117,8 +117,7 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                 if (!success) { return; } //! User has canceled the SQL building, so just close the window
 
                 //! Query
-                var response = SmartApp.SageControllers.Query.DynamicSqlQueryV2(sql);
-                var data = response;
+                var data = SmartApp.SageControllers.Query.DynamicSqlQueryV2(sql);
 
                 // Defaults are filled into the DataTable before binding, so the grid shows them
                 // from the first paint.

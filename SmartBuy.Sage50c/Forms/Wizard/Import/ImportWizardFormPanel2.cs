@@ -35,8 +35,8 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
         /// not a whole number.
         /// </summary>
         public long? DocumentType { get { long val; return userControlDocConfig1.DocumentType.HasValue && long.TryParse(userControlDocConfig1.DocumentType.ToString(), out val) ? val : (long?)null; } set { userControlDocConfig1.DocumentType = value; } }
-        public string TransDoc { get { return userControlDocConfig1.TransDoc?.ToString(); } set { userControlDocConfig1.TransDoc = value; } }
-        public string TransSerial { get { return userControlDocConfig1.TransSerial?.ToString(); } set { userControlDocConfig1.TransSerial = value; } }
+        public string TransDoc { get { return userControlDocConfig1.TransDoc; } set { userControlDocConfig1.TransDoc = value; } }
+        public string TransSerial { get { return userControlDocConfig1.TransSerial; } set { userControlDocConfig1.TransSerial = value; } }
         /// <summary>
         /// Null while no column is selected.
         /// </summary>
