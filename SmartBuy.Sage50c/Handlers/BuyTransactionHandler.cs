@@ -206,9 +206,9 @@ namespace SmartBuy.Sage50c.Handlers
                 // are skipped, so no line gets a second share.
                 if ((this.MyListUXSDBuySharingCostBuyTransactions != null) && (this.MyListUXSDBuySharingCostBuyTransactions.Count != transaction.Details.Count))
                 {
-                    var Detailslist = transaction.Details.Cast<ItemTransactionDetail>().ToList();
+                    var details = transaction.Details.Cast<ItemTransactionDetail>().ToList();
 
-                    Detailslist.ForEach(fe =>
+                    details.ForEach(fe =>
                     {
                         if (MyListUXSDBuySharingCostBuyTransactions.FirstOrDefault(fod => fod.ItemID == fe.ItemID
                                                                                        && fod.LineItemID == fe.LineItemID

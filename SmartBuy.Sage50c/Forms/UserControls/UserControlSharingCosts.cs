@@ -337,35 +337,35 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         /// </summary>
         public List<UX_SD_Buy_SharingCost_Item> ConvertData()
         {
-            List<UX_SD_Buy_SharingCost_Item> myTList = new List<UX_SD_Buy_SharingCost_Item>();
+            List<UX_SD_Buy_SharingCost_Item> sharingCostItems = new List<UX_SD_Buy_SharingCost_Item>();
             if (DataTable != null)
             {
                 DataTable.Select().Where(x => x.RowState == DataRowState.Added).ToList().ForEach((DataRow item) =>
                 {
-                    UX_SD_Buy_SharingCost_Item myTItem = new UX_SD_Buy_SharingCost_Item();
+                    UX_SD_Buy_SharingCost_Item sharingCostItem = new UX_SD_Buy_SharingCost_Item();
 
                     // A DataRow indexer returns DBNull, not null, so this check passes even for
                     // empty cells.
                     if (item[ColumnSupplier] != null && item[ColumnCostSharingType] != null)
                     {
-                        myTItem.ItemID = _itemID;
-                        myTItem.SupplierID = Convert.ToInt64(item[ColumnSupplier]);
-                        myTItem.SharingCostTypeID = Convert.ToInt32(item[ColumnCostSharingType]);
+                        sharingCostItem.ItemID = _itemID;
+                        sharingCostItem.SupplierID = Convert.ToInt64(item[ColumnSupplier]);
+                        sharingCostItem.SharingCostTypeID = Convert.ToInt32(item[ColumnCostSharingType]);
                         // A DBNull cell becomes an empty string here.
-                        myTItem.SharingCostTypeIDItemID = item[ColumnCostSharingTypeItemID].ToString();
+                        sharingCostItem.SharingCostTypeIDItemID = item[ColumnCostSharingTypeItemID].ToString();
 
                         if (item[ColumnCostSharingValue] != DBNull.Value)
-                            myTItem.SharingCostValue = Convert.ToDecimal(item[ColumnCostSharingValue]);
+                            sharingCostItem.SharingCostValue = Convert.ToDecimal(item[ColumnCostSharingValue]);
                         if (item[ColumnCostSharingPercentage] != DBNull.Value)
-                            myTItem.SharingCostPercentage = Convert.ToDecimal(item[ColumnCostSharingPercentage]);
+                            sharingCostItem.SharingCostPercentage = Convert.ToDecimal(item[ColumnCostSharingPercentage]);
                         if (item[ColumnCostSharingDateStart] != DBNull.Value)
-                            myTItem.DateStart = Convert.ToDateTime(item[ColumnCostSharingDateStart]);
+                            sharingCostItem.DateStart = Convert.ToDateTime(item[ColumnCostSharingDateStart]);
                         if (item[ColumnCostSharingDateEnd] != DBNull.Value)
-                            myTItem.DateEnd = Convert.ToDateTime(item[ColumnCostSharingDateEnd]);
+                            sharingCostItem.DateEnd = Convert.ToDateTime(item[ColumnCostSharingDateEnd]);
 
                         // The attached type is built from the grid values and is not loaded from
                         // the database.
-                        myTItem.UX_SD_Buy_SharingCost_Type = new UX_SD_Buy_SharingCost_Type()
+                        sharingCostItem.UX_SD_Buy_SharingCost_Type = new UX_SD_Buy_SharingCost_Type()
                         {
                             id = Convert.ToInt32(item[ColumnCostSharingType]),
                             desig = item[ColumnCostSharingTypeText].ToString(),
@@ -373,12 +373,12 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                             active = true
                         };
 
-                        myTList.Add(myTItem);
+                        sharingCostItems.Add(sharingCostItem);
                     }
                 });
             }
 
-            return myTList;
+            return sharingCostItems;
         }
 
         #region loaders
