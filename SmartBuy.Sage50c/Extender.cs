@@ -54,7 +54,7 @@ namespace SmartBuy.Sage50c
 
         public SmartFramework.Sage50c.Interfaces.ISmartApp SmartApp = new SmartFramework.Sage50c.SmartApp();
 
-        #region     Initialize, SetExtenderEventHandeler, SetExtenderSystemEventHandler
+        #region     Initialize, SetExtenderEventHandler, SetExtenderSystemEventHandler
 
         private string BaseDirectoryRoot { get; set; } = Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory);
 

@@ -21,9 +21,9 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         private const string _listSharingCostColumnName = "ListSharingCost-";
         private const string _columnLineItemID = "LineItemID";
         private const string _columnLineItemSubID = "LineItemSubID";
-        private const string _sufixValue = "-Value";
-        private const string _sufixPercentage = "-Percentage";
-        private const string _sufixUnitValue = "-UnitValue";
+        private const string _suffixValue = "-Value";
+        private const string _suffixPercentage = "-Percentage";
+        private const string _suffixUnitValue = "-UnitValue";
         private const string _columnValue = "Valor";
         private const string _columnPercentage = "%";
         private const string _columnUnitPrice = "Unit";
@@ -360,7 +360,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             ListReadOnlyColumns.AddRange(dtGridBuyTransactionView.Columns.Cast<DataGridViewColumn>().Where(w => !w.Name.StartsWith(_listSharingCostColumnName) && w.Name != "Memo").Select(s => s.Name));
             // In the totals grid the unit columns are also read-only, because a unit amount cannot
             // be spread over all lines.
-            ListReadOnlyTotalsColumns.AddRange(dtGridBuyTransactionViewTotals.Columns.Cast<DataGridViewColumn>().Where(w => (!w.Name.StartsWith(_listSharingCostColumnName) || (w.Name.StartsWith(_listSharingCostColumnName) && w.Name.EndsWith(_sufixUnitValue))) && w.Name != "Memo").Select(s => s.Name));
+            ListReadOnlyTotalsColumns.AddRange(dtGridBuyTransactionViewTotals.Columns.Cast<DataGridViewColumn>().Where(w => (!w.Name.StartsWith(_listSharingCostColumnName) || (w.Name.StartsWith(_listSharingCostColumnName) && w.Name.EndsWith(_suffixUnitValue))) && w.Name != "Memo").Select(s => s.Name));
         }
 
         private void LoadListSharingCost()
@@ -380,12 +380,12 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             ListSharingCostType = ListSharingCost.GroupBy(fe => fe.Item1)
                                             .Select(group => Tuple.Create(
                                                 group.Key,
-                                                group.First().Item2 + _sufixValue,
-                                                group.First().Item3 + _sufixValue,
-                                                group.First().Item2 + _sufixPercentage,
-                                                group.First().Item3 + _sufixPercentage,
-                                                group.First().Item2 + _sufixUnitValue,
-                                                group.First().Item3 + _sufixUnitValue
+                                                group.First().Item2 + _suffixValue,
+                                                group.First().Item3 + _suffixValue,
+                                                group.First().Item2 + _suffixPercentage,
+                                                group.First().Item3 + _suffixPercentage,
+                                                group.First().Item2 + _suffixUnitValue,
+                                                group.First().Item3 + _suffixUnitValue
                                             ))
                                             .ToList();
         }
@@ -479,25 +479,25 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             {
                 decimal round;
                 string columnsName = dataGridViewCell.OwningColumn.Name.Replace(finalString, string.Empty);
-                if(dataGridViewCell.OwningColumn.Name.Contains(_sufixPercentage) && (value != 0 || forceValue))
+                if(dataGridViewCell.OwningColumn.Name.Contains(_suffixPercentage) && (value != 0 || forceValue))
                 {
                     round = Math.Round(((value * total) / 100), 2, MidpointRounding.AwayFromZero);
-                    dtGridBuyTransactionView[columnsName + _sufixValue, rowIndex].Value = round;
-                    dtGridBuyTransactionView[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
+                    dtGridBuyTransactionView[columnsName + _suffixValue, rowIndex].Value = round;
+                    dtGridBuyTransactionView[columnsName + _suffixUnitValue, rowIndex].Value = (round / quantity);
                 }
                 // "-UnitValue" does not contain "-Value", so only one of the three branches runs
                 // for a given column.
-                if (dataGridViewCell.OwningColumn.Name.Contains(_sufixValue) && (value != 0 || forceValue))
+                if (dataGridViewCell.OwningColumn.Name.Contains(_suffixValue) && (value != 0 || forceValue))
                 {
                     round = Math.Round(value, 2, MidpointRounding.AwayFromZero);
-                    dtGridBuyTransactionView[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
-                    dtGridBuyTransactionView[columnsName + _sufixUnitValue, rowIndex].Value = (round / quantity);
+                    dtGridBuyTransactionView[columnsName + _suffixPercentage, rowIndex].Value = (round / total) * 100;
+                    dtGridBuyTransactionView[columnsName + _suffixUnitValue, rowIndex].Value = (round / quantity);
                 }
-                if (dataGridViewCell.OwningColumn.Name.Contains(_sufixUnitValue) && (value != 0 || forceValue))
+                if (dataGridViewCell.OwningColumn.Name.Contains(_suffixUnitValue) && (value != 0 || forceValue))
                 {
                     round = Math.Round((value * quantity), 2, MidpointRounding.AwayFromZero);
-                    dtGridBuyTransactionView[columnsName + _sufixValue, rowIndex].Value = round;
-                    dtGridBuyTransactionView[columnsName + _sufixPercentage, rowIndex].Value = (round / total) * 100;
+                    dtGridBuyTransactionView[columnsName + _suffixValue, rowIndex].Value = round;
+                    dtGridBuyTransactionView[columnsName + _suffixPercentage, rowIndex].Value = (round / total) * 100;
                 }                
             }
         }
@@ -768,7 +768,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                 // the grid row of its own table row.
                 int refRow = 0;
                 string columnName = dataGridView.Columns[e.ColumnIndex].Name;
-                if (columnName.Contains(_sufixPercentage))
+                if (columnName.Contains(_suffixPercentage))
                 {
                     // Percentage: every line gets the same percentage, and its value and unit are
                     // then derived per line.

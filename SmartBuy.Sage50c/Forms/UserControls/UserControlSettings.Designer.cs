@@ -130,7 +130,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
             // 
             // userControlSharingCostsTypes1
             // 
-            this.userControlSharingCostsTypes1.ColumnAtive = "Ativo";
+            this.userControlSharingCostsTypes1.ColumnActive = "Ativo";
             this.userControlSharingCostsTypes1.ColumnDesig = "Designação";
             this.userControlSharingCostsTypes1.ColumnId = "Id";
             this.userControlSharingCostsTypes1.ColumnItemID = "Artigo";

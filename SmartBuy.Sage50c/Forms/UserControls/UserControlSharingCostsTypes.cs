@@ -20,7 +20,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
         public string ColumnId { get; set; } = "Id";
         public string ColumnDesig { get; set; } = "Designação";
         public string ColumnItemID { get; set; } = "Artigo";
-        public string ColumnAtive { get; set; } = "Ativo";
+        public string ColumnActive { get; set; } = "Ativo";
 
         public DataTable DataTable
         {
@@ -46,10 +46,10 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     { ColumnId, typeof(int) },
                     { ColumnDesig, typeof(string) },
                     { ColumnItemID, typeof(string) },
-                    { ColumnAtive, typeof(bool) }
+                    { ColumnActive, typeof(bool) }
                 }
             };
-            dataTable.Columns[ColumnAtive].DefaultValue = true;
+            dataTable.Columns[ColumnActive].DefaultValue = true;
 
             new ExtensibilityHelper(SmartApp).GetUXSDBuySharingCostType().ForEach(type => dataTable.Rows.Add(type.id, type.desig, type.ItemID, type.active));
             dataTable.AcceptChanges();
@@ -75,7 +75,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                     if (row.RowState == DataRowState.Added)
                     {
                         if (string.IsNullOrEmpty(row[ColumnDesig].ToString())) continue;
-                        dbContext.UX_SD_Buy_SharingCost_Type.Add(new UX_SD_Buy_SharingCost_Type { desig = row[ColumnDesig].ToString(), ItemID = row[ColumnItemID].ToString(), active = row[ColumnAtive] as bool? ?? true });
+                        dbContext.UX_SD_Buy_SharingCost_Type.Add(new UX_SD_Buy_SharingCost_Type { desig = row[ColumnDesig].ToString(), ItemID = row[ColumnItemID].ToString(), active = row[ColumnActive] as bool? ?? true });
                     }
                     else if (row.RowState == DataRowState.Modified || row.RowState == DataRowState.Deleted)
                     {
@@ -91,7 +91,7 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                         {
                             type.desig = row[ColumnDesig].ToString();
                             type.ItemID = row[ColumnItemID].ToString();
-                            type.active = row[ColumnAtive] as bool? ?? true;
+                            type.active = row[ColumnActive] as bool? ?? true;
                         }
                     }
                 }

@@ -58,7 +58,7 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
 
         #endregion
 
-        #region Contrutores
+        #region Construtores
 
         public ImportWizardFormPanel2()
         {
