@@ -116,15 +116,11 @@ namespace SmartBuy.Sage50c.Handlers
 
         private void myEvents_OnNew(object Sender, ExtenderEventArgs e)
         {
-            var data = (Item)e.data;
-
             e.result.SetPropertyIgnoreCase("Success", true);
         }
 
         private void myEvents_OnValidating(object Sender, ExtenderEventArgs e)
         {
-            var xtraDataList = (ExtendedPropertyList)e.data;
-
             e.result.SetPropertyIgnoreCase("Success", true);
         }
 
