@@ -803,7 +803,6 @@ namespace SmartBuy.Sage50c.Forms.UserControls
                         {
                             Calculation(dtGridBuyTransactionView, new DataGridViewCellEventArgs(columnIndex.Value, dtGridBuyTransactionView.Rows.Cast<DataGridViewRow>().First(r => ((DataRowView)r.DataBoundItem).Row == drRow).Index), false, false, true);
                         }
-                        refRow++;
                     }
                 }
 
