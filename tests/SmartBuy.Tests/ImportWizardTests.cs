@@ -62,6 +62,7 @@ namespace SmartBuy.Tests
         public void Rows_are_added_from_the_item_search_and_the_selected_row_is_deleted_after_asking_also_when_sorted()
         {
             DataTable rows = null, ticked = null;
+            var nextEnabled = false;
             WithDialogs(() => new ImportWizardForm(SmartApp, new App(SmartApp)).ShowDialog(), form =>
             {
                 if (form is ImportWizardForm wizard)
@@ -74,6 +75,7 @@ namespace SmartBuy.Tests
                     grid.ClearSelection();
                     grid.Rows.Cast<DataGridViewRow>().Single(r => Equals("A1", r.Cells["ItemID"].Value)).Selected = true;
                     Find<Button>(wizard, "BDelete").PerformClick();
+                    nextEnabled = Find<Button>(wizard, "bNext").Enabled;
                     rows = ((DataTable)grid.DataSource).Copy();
                     wizard.Close();
                 }
@@ -89,6 +91,7 @@ namespace SmartBuy.Tests
             Assert.Equal(new[] { "A1", "A2", "A2", "SEGURO" }, ticked.Rows.Cast<DataRow>().Select(r => r["ItemID"]));
             Assert.Equal(new[] { "A2/1/20", "A2/1/20", "SEGURO/1/0" }, rows.Rows.Cast<DataRow>().Select(r => $"{r["ItemID"]}/{r["Quantity"]}/{r["UnitPrice"]}"));
             Assert.Equal("Seguro", rows.Rows[2]["Description"]);
+            Assert.True(nextEnabled);
         }
     }
 }

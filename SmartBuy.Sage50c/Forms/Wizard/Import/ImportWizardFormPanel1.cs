@@ -335,9 +335,12 @@ namespace SmartBuy.Sage50c.Forms.Wizard.Import
                     dataTable.AcceptChanges();
                 }
 
-                // The grid's own deletion event does not fire here, so the readiness is checked
-                // the same way.
-                DataGridView1_UserDeletedRow(dataGridView1, null);
+                // The grid's own deletion event does not fire here: with no row left in the table
+                // (rows marked deleted count as gone), the wizard is told it is not ready.
+                if (dataTable.AsEnumerable().All(r => r.RowState == DataRowState.Deleted))
+                {
+                    OnCompleted(false);
+                }
             }
         }
         /// <summary>
